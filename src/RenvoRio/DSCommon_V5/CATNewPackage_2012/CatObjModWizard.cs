@@ -1,0 +1,473 @@
+using System;
+using System.Linq;
+using QuavaNex.VisualStudio.CATNewBase;
+using QuavaNex.VisualStudio.CATSCMBase;
+using QuavaNex.VisualStudio.CATWSDialog.model;
+using QuavaNex.VisualStudio.CATWSDialog.New;
+using QuavaNex.VisualStudio.CATWSInterop;
+using QuavaNex.VisualStudio.CATWSViewBase;
+using QuavaNex.VisualStudio.CATWSViewBase.Model;
+
+
+namespace QuavaNex.VisualStudio.CATNewPackage
+{
+  using System.IO;
+  using System.Runtime.InteropServices;
+  using System.Windows.Forms;
+  using EnvDTE;
+
+  using Window = System.Windows.Window;
+
+  [Guid("7BEE0457-2416-42FF-92F2-DA99625DBD92")]
+  public class CatObjModWizard : IDTWizard
+  {
+    public void Execute(object application, int hwndOwner, ref object[] contextParams, ref object[] customParams, ref wizardResult retval)
+    {
+      if (customParams == null)
+        throw new ArgumentNullException("customParams");
+      var lContextParams = new CatContextParams(contextParams);
+      retval = wizardResult.wizardResultBackOut;
+      string localDirectory = lContextParams.LocalDirectory;
+      if (localDirectory == null || !localDirectory.Contains("ToolsData"))
+        return;
+      string itemName = lContextParams.ProjectName;
+      if (!(CatModule.IsAModule(itemName)))
+      {
+        MessageBox.Show(CATNewPackage_nls.NotAModuleProject);
+        retval = wizardResult.wizardResultFailure;
+      }
+      else
+      {
+        var wizardModel = new NewObjModelerWizardModel(lContextParams.ItemName);
+        var lWizard = new XamlNewObjModelerWizard(wizardModel)
+        {
+          Title = "FENDELOR - New Object Modeler Component"
+        };
+        lWizard.Init();
+
+        bool? dialogResult = lWizard.ShowDialog();
+        if (dialogResult == false || dialogResult == null)
+          return;
+
+        var dico = new System.Collections.Generic.Dictionary<string, string>();
+
+        string BOA = wizardModel.BOAInterface;
+        string ParentClass = wizardModel.ParentClass;
+        NewClassPaneModel.Exposition exposition = wizardModel.ClassExposition;
+
+        if (itemName == null)
+          return;
+        string prjpath = localDirectory.Replace("\\ToolsData\\" + CatToolServices.VisualVersion, "");
+        string fullPath = Path.Combine(prjpath, itemName);
+
+        string headerpath = "";
+
+
+        switch (wizardModel.OMExtensionType)
+        {
+          case NewObjModelerWizardModel.Extension.ExtensionType_CacheExtension:
+            dico.Add("IMPL_TYPE", "CacheExtension");
+            dico.Add("BASE_CLASS", (String.IsNullOrEmpty(BOA)) ? "CATNull" : BOA);
+            dico.Add("IMPL_SRC", wizardModel.AssociatedFeature);
+            break;
+          case NewObjModelerWizardModel.Extension.ExtensionType_CodeExtension:
+            dico.Add("IMPL_TYPE", "CodeExtension");
+            dico.Add("BASE_CLASS", "CATBaseUnknown");
+            dico.Add("IMPL_SRC", wizardModel.AssociatedFeature);
+            break;
+          case NewObjModelerWizardModel.Extension.ExtensionType_DataExtension:
+            dico.Add("IMPL_TYPE", "DataExtension");
+            dico.Add("BASE_CLASS", "CATNull");
+            dico.Add("IMPL_SRC", wizardModel.AssociatedFeature);
+            break;
+          case NewObjModelerWizardModel.Extension.ExtensionType_Default:
+            dico.Add("IMPL_TYPE", "Implementation");
+            dico.Add("BASE_CLASS", "CATBaseUnknown");
+            dico.Add("IMPL_SRC", "CATNull");
+            break;
+          case NewObjModelerWizardModel.Extension.ExtensionType_TransientExtension:
+            dico.Add("IMPL_TYPE", "TransientExtension");
+            dico.Add("BASE_CLASS", "CATNull");
+            dico.Add("IMPL_SRC", wizardModel.AssociatedFeature);
+            break;
+        }
+
+        // check for correct interface Exposition
+        switch (exposition)
+        {
+          case NewClassPaneModel.Exposition.Local:
+            headerpath = Path.Combine(fullPath, "LocalInterfaces");
+            break;
+          case NewClassPaneModel.Exposition.Private:
+            headerpath = Path.Combine(prjpath, "PrivateInterfaces");
+            break;
+          case NewClassPaneModel.Exposition.Protected:
+            headerpath = Path.Combine(prjpath, "ProtectedInterfaces");
+            break;
+          case NewClassPaneModel.Exposition.Public:
+            headerpath = Path.Combine(prjpath, "PublicInterfaces");
+            break;
+        }
+        if (exposition != NewClassPaneModel.Exposition.Local)
+          dico.Add("EXPORT_NEEDED", "aaa");
+
+        dico.Add("HEADER_PATH", headerpath);
+        dico.Add("MODULE_NAME", Path.GetFileNameWithoutExtension(itemName));
+        dico.Add("MODULE_PATH", fullPath);
+
+
+        if (ParentClass.Length > 0)
+          dico.Add("BASE_NAME", ParentClass);
+
+        if (contextParams.Length > 5)
+        {
+          dico.Add("prjname", lContextParams.ProjectName);
+          dico.Add("PROJECT_NAME", lContextParams.ItemName);
+          dico.Add("prjpath", lContextParams.LocalDirectory);
+          dico.Add("templatepath", lContextParams.InstallationDirectory);
+          Microsoft.Win32.RegistryKey win = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion");
+          if (win != null)
+          {
+            string company = CATSCMBase.Properties.Settings.Default.companyName;
+            dico.Add("company", company);
+          }
+        }
+
+        foreach (string t in customParams)
+        {
+          string param = t;
+          int equal = param.LastIndexOf("=", StringComparison.Ordinal);
+          string nstr = param.Substring(0, equal).Trim();
+          string vstr = param.Substring(equal + 1).Trim();
+          if (vstr.Length > 0)
+            vstr = vstr.Substring(0, vstr.Length - 1);
+
+          if (equal > 0)
+            dico.Add(nstr, vstr);
+        }
+
+        int i = 0;
+        foreach (string s in wizardModel.InterfacesToImplement)
+          dico.Add("NewItf" + Convert.ToString(i++), s);
+
+        var infEngine = new CATOMInfEngine(dico);
+        infEngine.Execute();
+
+        // force editor for CAADictionaryTool.dic file
+        string fpath = lContextParams.LocalDirectory;
+        if (fpath != null && fpath.Contains("ToolsData"))
+          fpath = fpath.Replace("\\ToolsData\\" + CatToolServices.VisualVersion, "");
+
+        if (fpath != null && wizardModel.InterfacesToImplement.Count() > 0)
+        {
+          var lInfo = new DirectoryInfo(fpath);
+          string folderName = lInfo.Name;
+
+          fpath += String.Format("CNext{0}code{0}dictionary", Path.DirectorySeparatorChar);
+          if (!Directory.Exists(fpath))
+            Directory.CreateDirectory(fpath);
+
+          fpath += String.Format("{0}{1}.dic", Path.DirectorySeparatorChar, folderName);
+          if (!CatLicenseManager.IsInternal())
+            fpath += "o";
+          // 500838 Begin 
+          if (File.Exists(fpath))
+          {
+            bool isreadonly = (File.GetAttributes(fpath) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly;
+            if (isreadonly)
+            {
+              MessageBox.Show(String.Format(CATNewPackage_nls.ItemWasSetToReadWriteMode, fpath));
+              File.SetAttributes(fpath, FileAttributes.Normal);
+            }
+          }
+          // 500838 End 
+          using (StreamWriter tmp = new StreamWriter(fpath, true))
+          {
+            string pName = wizardModel.AssociatedFeature;
+            if (pName.Length < 1)
+              pName = dico["PROJECT_NAME"];
+
+            foreach (string s in wizardModel.InterfacesToImplement)
+            {
+              itemName = s;
+              string cname = itemName.Substring(itemName.LastIndexOf('-') + 1);
+              tmp.WriteLine(pName + " " + cname + " lib" + dico["MODULE_NAME"]);
+            }
+            tmp.WriteLine(" ");
+            tmp.Flush();
+          }
+          CatNavig.OpenDoc(fpath);
+        }
+
+        retval = wizardResult.wizardResultSuccess;
+      }
+    }
+
+  }
+
+  class CATOMInfEngine : InfFileEngine
+  {
+    static Func<string, string, string> s_reducer = (current, chn) => current + chn + " ";
+    public CATOMInfEngine(System.Collections.Generic.Dictionary<string, string> dico)
+      : base(dico)
+    {
+      CatToolServices.Instance.TempWorkspacePath = CatToolServices.Instance.CurrentWorkspacePath;
+    }
+
+    protected override int DecodeTags(ref string cs)
+    {
+      if (cs == null)
+        throw new ArgumentNullException("cs");
+      if (cs.Contains("[!ItfDeclarations"))
+      {
+        foreach (var keystr in Dico.Keys)
+        {
+          string pstr = keystr;
+          if (!pstr.StartsWith("NewItf", StringComparison.Ordinal))
+            continue;
+
+          string ref_item = Dico[pstr];
+          string[] item_items = ref_item.Split('-');
+
+          if (item_items.Length == 2)
+          {
+            if (item_items[0] == "TIE")
+            {
+              // Declaration of TIE
+              _swDest.WriteLine("#include \"TIE_{0}.h\"", item_items[1]);
+              _swDest.WriteLine("TIE_{0}({1});", item_items[1], Dico["PROJECT_NAME"]);
+            }
+            else if (item_items[0] == "BOA")
+            {
+              // Declaration of BOA
+              _swDest.WriteLine("CATImplementBOA({0},{1});", item_items[1], Dico["PROJECT_NAME"]);
+            }
+            else
+            {
+              // Declaration of TIECHAIN - default
+              _swDest.WriteLine("#include \"TIE_{0}.h\"", item_items[1]);
+              _swDest.WriteLine("TIEchain_{0}({1});", item_items[1], Dico["PROJECT_NAME"]);
+            }
+            cs = "";
+          }
+        }
+        cs = "";
+      }
+      else if (cs.Contains("[!IceMethods]"))
+      {
+        cs = "";
+
+        foreach (var keystr in Dico.Keys)
+        {
+          string pstr = keystr;
+          if (!pstr.StartsWith("NewItf", StringComparison.Ordinal))
+            continue;
+
+          string ref_item = Dico[pstr];
+          string[] item_items = ref_item.Split('-');
+
+          if (item_items.Length > 0)
+          {
+            string modname = Path.GetDirectoryName(Dico["MODULE_PATH"]);
+            modname = Path.GetFileName(modname);
+
+            string path = CatNavig.SearchCorrespondingHeader(modname, Dico["prjname"], item_items[1] + ".h");
+
+            if (File.Exists(path))
+            {
+              _swDest.WriteLine("\t//------------------------------------");
+              _swDest.WriteLine("\t//\t" + item_items[1]);
+              _swDest.WriteLine("\t//------------------------------------");
+              using (StreamReader tmp = new StreamReader(path))
+              {
+                string story = "";
+
+                while ((story != null) && ((!story.Contains("class")) || (!story.Contains(":"))) && (!tmp.EndOfStream))
+                  story = tmp.ReadLine();
+
+                story = "";
+                do
+                {
+                  story = story + "\r\n" + tmp.ReadLine();
+
+                  // Removes comments from header 
+                  int cindex = story.IndexOf("////", StringComparison.Ordinal);
+                  if (cindex > 0)
+                    story = story.Substring(0, cindex);
+
+                  if (story.Contains("{"))
+                  {
+                    story = "";
+                    continue;
+                  }
+                  if (story.Contains("}"))
+                    break;
+                  if (story.Contains("CATDeclareInterface"))
+                  {
+                    story = "";
+                    continue;
+                  }
+
+                  if (!story.Contains("=0") && !story.Contains("= 0"))
+                    continue;
+
+                  // Removes comments in header
+                  // Uncomments \*..*\ sequences
+                  int i1 = story.IndexOf("/*", StringComparison.Ordinal);
+                  int i2 = story.IndexOf("*/", StringComparison.Ordinal);
+                  while (i1 >= 0 || (i2 >= 0))
+                  {
+                    if ((i1 >= 0) && (i2 >= 0))
+                    {
+                      string pre = story.Substring(0, i1);
+                      string post = (i2 < (story.Length - 2)) ? story.Substring(i2 + 2) : "";
+                      story = pre + post;
+                    }
+                    else if (i1 >= 0)
+                    {
+                      story = story.Substring(0, i1);
+                    }
+                    else
+                      story = (i2 < (story.Length - 2)) ? story.Substring(i2 + 2) : "";
+                    i1 = story.IndexOf("/*", StringComparison.Ordinal);
+                    i2 = story.IndexOf("*/", StringComparison.Ordinal);
+                  }
+
+                  if (!story.Contains("=0") && !story.Contains("= 0"))
+                    continue;
+
+                  story = story.Replace("=0", "");
+                  story = story.Replace("= 0", "");
+
+                  if (story.Length > 2)
+                    _swDest.WriteLine(story);
+
+                  story = "";
+                } while (!tmp.EndOfStream);
+              }
+            }
+          }
+        }
+      }
+      else if (cs.Contains("[!IceImplementations]"))
+      {
+        cs = "";
+
+        foreach (var keystr in Dico.Keys)
+        {
+          string pstr = keystr;
+          if (!pstr.StartsWith("NewItf", StringComparison.Ordinal))
+            continue;
+
+          string ref_item = Dico[pstr];
+          string[] item_items = ref_item.Split('-');
+
+          if (item_items.Length > 0)
+          {
+            string modname = Path.GetDirectoryName(Dico["MODULE_PATH"]);
+            modname = Path.GetFileName(modname);
+
+            string path = CatNavig.SearchCorrespondingHeader(modname, Dico["prjname"], item_items[1] + ".h");
+
+            if (File.Exists(path))
+            {
+              _swDest.WriteLine("\t//------------------------------------");
+              _swDest.WriteLine("\t//\t" + item_items[1]);
+              _swDest.WriteLine("\t//------------------------------------");
+              using (StreamReader tmp = new StreamReader(path))
+              {
+                string story = "";
+
+                while ((story != null) && ((!story.Contains("class")) || (!story.Contains(":"))) && (!tmp.EndOfStream))
+                  story = tmp.ReadLine();
+
+                story = "";
+                do
+                {
+                  story = story + "\r\n" + tmp.ReadLine();
+                  // Remove comments
+                  int i = story.IndexOf("////", StringComparison.Ordinal);
+                  if (i > 0)
+                    story = story.Substring(0, i);
+
+                  if (story.Contains("{"))
+                  {
+                    story = "";
+                    continue;
+                  }
+
+                  if (story.Contains("}"))
+                    break;
+
+                  if (story.Contains("CATDeclareInterface"))
+                  {
+                    story = "";
+                    continue;
+                  }
+
+                  if ((story.Contains("public")) || (story.Contains("protected")))
+                  {
+                    story = "";
+                    continue;
+                  }
+
+                  if (!story.Contains("=0") && !story.Contains("= 0"))
+                    continue;
+
+                  // Removes comments in header
+                  // Uncomments \*..*\ sequences
+                  int i1 = story.IndexOf("/*", StringComparison.Ordinal);
+                  int i2 = story.IndexOf("*/", StringComparison.Ordinal);
+                  while (i1 >= 0 || (i2 >= 0))
+                  {
+                    if ((i1 >= 0) && (i2 >= 0))
+                    {
+                      string pre = story.Substring(0, i1);
+                      string post = (i2 < (story.Length - 2)) ? story.Substring(i2 + 2) : "";
+                      story = pre + post;
+                    }
+                    else if (i1 >= 0)
+                    {
+                      story = story.Substring(0, i1);
+                    }
+                    else
+                      story = (i2 < (story.Length - 2)) ? story.Substring(i2 + 2) : "";
+                    i1 = story.IndexOf("/*", StringComparison.Ordinal);
+                    i2 = story.IndexOf("*/", StringComparison.Ordinal);
+                  }
+
+                  if (!story.Contains("=0") && !story.Contains("= 0"))
+                    continue;
+
+                  story = story.Replace("__stdcall", "");
+                  story = story.Replace("virtual", "");
+
+                  var splitted = story.Trim(" \t\r\n".ToCharArray()).Split(' ');
+                  // add context classname before method name
+                  if (splitted.Length > 1)
+                  {
+                    int index = 1;
+                    if (splitted[0] == "const")
+                      index++;
+                    splitted[index] = Dico["PROJECT_NAME"] + "::" + splitted[index].Trim();
+                    story = splitted.Aggregate("", s_reducer);
+                  }
+
+                  story = story.Replace(";", "");
+                  story = story.Replace("=0", "{\r\nthrow std::exception(\"Method not implemented.\");\r\n}");
+                  story = story.Replace("= 0", "{\r\nthrow std::exception(\"Method not implemented.\");\r\n}");
+
+                  if (story.Length > 2)
+                    _swDest.WriteLine(story);
+
+                  story = "";
+                } while (!tmp.EndOfStream);
+              }
+            }
+          }
+        }
+      }
+      return base.DecodeTags(ref cs);
+    }
+  }
+}
