@@ -51,7 +51,7 @@ public class CatEventListenerWizard : IDTWizard {
     /// <summary>
     /// Main function executed by the wizard
     /// </summary>
-    void IDTWizard.Execute(object Application, int hwndOwner,
+    void IDTWizard.Execute(object Application, IntPtr hwndOwner,
                            ref object[] contextParams, ref object[] customParams,
                            ref wizardResult retval) {
         if (null == customParams) {
@@ -95,7 +95,7 @@ public class CatEventListenerWizard : IDTWizard {
 
 #endregion
 
-        foreach (var customParam in customParams) {
+        foreach (string customParam in customParams) {
             var index = customParam.LastIndexOf("=", StringComparison.Ordinal);
             var key = customParam.Substring(0, index).Trim();
             var value = customParam.Substring(index + 1).Trim();
@@ -126,7 +126,7 @@ public class CatEventListenerWizard : IDTWizard {
 
         myModel.NewClassName = myParams.ItemName;
         var xamlPane = new XamlNewEV5ListenerPane(myModel);
-        var wpage = new model.WizardPage { view = xamlPane, model = this.myModel };
+        var wpage = new WizardPage { view = xamlPane, model = this.myModel };
         wizardDlg.AddWizardPage(wpage);
         wizardDlg.StartDialog();
 

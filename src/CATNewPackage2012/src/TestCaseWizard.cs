@@ -15,7 +15,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage2012
 	[System.Runtime.InteropServices.Guid("69A48A26-A7B3-41EE-BAB6-60E2136F8A2B")]
     public class XmlTestCaseWizard : EnvDTE.IDTWizard
     {
-		public void Execute(Object application, int hwndOwner, ref Object[] contextParams,
+		public void Execute(Object application, IntPtr hwndOwner, ref Object[] contextParams,
 			 ref Object[] customParams, ref EnvDTE.wizardResult retval)
 		{
 			if(contextParams == null)

@@ -23,7 +23,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
 	[Guid("5EB5AF25-6599-44EF-B348-8D8A948D77CB")]
 	public class CatTestCaseWizard : IDTWizard
 	{
-		public void Execute(object application, int hwndOwner, ref object[] contextParams, ref object[] customParams, ref wizardResult retval)
+		public void Execute(object application, IntPtr hwndOwner, ref object[] contextParams, ref object[] customParams, ref wizardResult retval)
 		{
 			if (!CatLicenseManager.IsInternal())
 			{

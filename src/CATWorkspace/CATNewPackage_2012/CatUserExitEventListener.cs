@@ -36,7 +36,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
         string sHeaderMethods = "";
         string sCppMethods = "";
 
-        void IDTWizard.Execute(Object Application, int hwndOwner, ref object[] contextParams, ref object[] customParams, ref wizardResult retval )
+        void IDTWizard.Execute(Object Application, IntPtr hwndOwner, ref object[] contextParams, ref object[] customParams, ref wizardResult retval )
         {
             if (customParams == null)
                 throw new ArgumentNullException("customParams");
@@ -65,6 +65,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
 
 
 
+            model.Plugins = GetPluGinList();
             var view = new UserExitPane(model);
             xamlWizardPane.AddWizardPage(new WizardPage { view = view, model = model });
             xamlWizardPane.StartDialog();

@@ -28,7 +28,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
         /// <summary>
         /// Show the Wizard dialog
         /// </summary>
-        public void Execute(object application, int hwndOwner, ref object[] contextParams, ref object[] customParams, ref wizardResult retval)
+        public void Execute(object application, IntPtr hwndOwner, ref object[] contextParams, ref object[] customParams, ref wizardResult retval)
         {
             if (customParams == null)
             {
@@ -367,7 +367,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
                     if ( (!bIsComment) && code[c] == '/' && code[c + 1] == '/')
                     {
                         int p = code.IndexOf('\n', c+2);
-                        c = p < 0 ? code.Length : p;
+                        c = p < 0 ? code.Length : p - 1;
                         continue;
                     }
                     //Fin de commentaire C : */

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Forms;
-using CATNewPackage;
 using QuavaNex.VisualStudio.CATNewBase;
 using QuavaNex.VisualStudio.CATSCMBase;
 using QuavaNex.VisualStudio.CATSCMBase.Properties;
@@ -41,6 +40,19 @@ namespace QuavaNex.VisualStudio.CATNewPackage {
   [Guid("AD271112-B038-4F1A-A083-CFA683876378")]
   public sealed class CATNewPackage : Package, IVsFilterAddProjectItemDlg2, IVsFilterAddProjectItemDlg
   {
+    /// <summary>
+    /// Hands Visual Studio and the open workspace to the services the wizards run through.
+    /// </summary>
+    protected override void Initialize()
+    {
+      base.Initialize();
+      var dte = GetService(typeof(SDTE)) as DTE;
+      CatNavig.Dte = dte;
+      if (dte != null && dte.Solution != null && !String.IsNullOrEmpty(dte.Solution.FullName))
+        CatToolServices.Instance.CurrentWorkspacePath = Path.GetDirectoryName(dte.Solution.FullName)
+            .Replace("\\ToolsData\\" + CatToolServices.VisualVersion, "");
+    }
+
     #region IVsFilterAddProjectItemDlg Members
 
     public int FilterListItemByCategory(ref Guid rguidProjectItemTemplates, string pszCategoryName,

@@ -17,7 +17,6 @@ using QuavaNex.VisualStudio.CATWSDialog.New;
 using QuavaNex.VisualStudio.CATWSInterop;
 using QuavaNex.VisualStudio.CATWSViewBase;
 using QuavaNex.VisualStudio.CATWSViewBase.Model;
-using CATNewPackage;
 
 namespace QuavaNex.VisualStudio.CATNewPackage
 {
@@ -26,7 +25,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
   {
     #region IDTWizard Members
 
-    public void Execute(object application, int hwndOwner,
+    public void Execute(object application, IntPtr hwndOwner,
                         ref object[] contextParams, ref object[] customParams,
                         ref wizardResult retval)
     {
@@ -80,25 +79,25 @@ namespace QuavaNex.VisualStudio.CATNewPackage
         
       switch (exposition)
       {
-        case NewClassPaneModel.Exposition.ExpLocal:
+        case NewClassPaneModel.Exposition.Local:
           sInterfLibSubDirGeneral = Path.Combine(sModuleNotToolsDataPath2, "LocalInterfaces");
           dicoParamForInf.Add("TSRC_OUT", "");
           break;
-        case NewClassPaneModel.Exposition.ExpPrivate:
+        case NewClassPaneModel.Exposition.Private:
           sInterfLibSubDirGeneral = Path.Combine(sModuleNotToolsDataPath, "PrivateInterfaces");
           dicoParamForInf.Add("TSRC_OUT", "private");
           break;
-        case NewClassPaneModel.Exposition.ExpProtect:
+        case NewClassPaneModel.Exposition.Protected:
           sInterfLibSubDirGeneral = Path.Combine(sModuleNotToolsDataPath, "ProtectedInterfaces");
           dicoParamForInf.Add("TSRC_OUT", "protected");
           break;
-        case NewClassPaneModel.Exposition.ExpPublic:
+        case NewClassPaneModel.Exposition.Public:
           sInterfLibSubDirGeneral = Path.Combine(sModuleNotToolsDataPath, "PublicInterfaces");
           dicoParamForInf.Add("TSRC_OUT", "public");
           break;
       }
 
-      if (exposition != NewClassPaneModel.Exposition.ExpLocal)
+      if (exposition != NewClassPaneModel.Exposition.Local)
         dicoParamForInf.Add("EXPORT_NEEDED", "aaa");
 
       dicoParamForInf.Add("HEADER_PATH", sInterfLibSubDirGeneral);

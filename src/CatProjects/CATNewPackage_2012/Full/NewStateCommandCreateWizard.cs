@@ -15,7 +15,6 @@ using QuavaNex.VisualStudio.CATWSInterop;
 using QuavaNex.VisualStudio.CATWSViewBase;
 using QuavaNex.VisualStudio.CATWSViewBase.Model;
 using QuavaNex.VisualStudio.CATSCMBase;
-using CATNewPackage;
 
 namespace QuavaNex.VisualStudio.CATNewPackage
 {
@@ -24,7 +23,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
   {
     #region IDTWizard Members
 
-    public void Execute(object application, int hwndOwner,
+    public void Execute(object application, IntPtr hwndOwner,
                         ref object[] contextParams, ref object[] customParams,
                         ref wizardResult retval)
     {

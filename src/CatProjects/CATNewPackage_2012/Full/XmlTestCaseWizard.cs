@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using CATNewPackage;
 using QuavaNex.VisualStudio.CATNewBase;
 using EnvDTE;
 using QuavaNex.VisualStudio.CATSCMBase;
@@ -20,7 +19,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
   {
     #region IDTWizard Members
 
-    public void Execute(object application, int hwndOwner,
+    public void Execute(object application, IntPtr hwndOwner,
                         ref object[] contextParams, ref object[] customParams,
                         ref wizardResult retval)
     {

@@ -21,7 +21,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
   [Guid("7BEE0457-2416-42FF-92F2-DA99625DBD92")]
   public class CatObjModWizard : IDTWizard
   {
-    public void Execute(object application, int hwndOwner, ref object[] contextParams, ref object[] customParams, ref wizardResult retval)
+    public void Execute(object application, IntPtr hwndOwner, ref object[] contextParams, ref object[] customParams, ref wizardResult retval)
     {
       if (customParams == null)
         throw new ArgumentNullException("customParams");

@@ -16,7 +16,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
   public class CatPluginWizard : IDTWizard
   {
     private Dictionary<string, string> dico = new Dictionary<string, string>();
-    void IDTWizard.Execute(Object Application, int hwndOwner, ref Object[] contextParams, ref Object[] customParams, ref wizardResult retval)
+    void IDTWizard.Execute(Object Application, IntPtr hwndOwner, ref Object[] contextParams, ref Object[] customParams, ref wizardResult retval)
     {
       if (customParams == null)
         throw new ArgumentNullException("customParams");

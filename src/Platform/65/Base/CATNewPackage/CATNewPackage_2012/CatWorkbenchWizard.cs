@@ -20,7 +20,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
          private Dictionary<string, string> dico = new Dictionary<string, string>();
          #region Execute
 
-         void IDTWizard.Execute (object Application, int hwndOwner, ref object[] contextParams, ref object[] customParams, ref wizardResult retval)
+         void IDTWizard.Execute (object Application, IntPtr hwndOwner, ref object[] contextParams, ref object[] customParams, ref wizardResult retval)
          {
              if (null == customParams)
                  throw new System.ArgumentNullException ("customParams");
@@ -173,7 +173,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
                                        dico ["WORKBENCH_NAME"]);
                      writer.WriteLine (dico ["CLASS_PREFIX"] + dico ["WORKBENCH_NAME"] + " CATIWorkbench\tlib" +
                                        dico ["WORKBENCH_NAME"]);
-                     writer.WriteLine (dico ["CLASS_PREFIX"] + dico ["WORKBENCH_NAME"] + model.AssociatedWorkshop.Interface + " lib" +
+                     writer.WriteLine (dico ["CLASS_PREFIX"] + dico ["WORKBENCH_NAME"] + " " + model.AssociatedWorkshop.Interface + " lib" +
                                        dico ["WORKBENCH_NAME"]);
                  }
              }
@@ -185,7 +185,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
                                        dico ["WORKBENCH_NAME"]);
                      writer.WriteLine (dico ["CLASS_PREFIX"] + dico ["WORKBENCH_NAME"] + " CATIWorkbench\tlib" +
                                        dico ["WORKBENCH_NAME"]);
-                     writer.WriteLine (dico ["CLASS_PREFIX"] + dico ["WORKBENCH_NAME"] + model.AssociatedWorkshop.Interface + " lib" +
+                     writer.WriteLine (dico ["CLASS_PREFIX"] + dico ["WORKBENCH_NAME"] + " " + model.AssociatedWorkshop.Interface + " lib" +
                                        dico ["WORKBENCH_NAME"]);
                  }
 

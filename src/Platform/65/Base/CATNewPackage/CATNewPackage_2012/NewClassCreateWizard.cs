@@ -20,7 +20,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
     {
         #region Execute
 
-        public void Execute (object application, int hwndOwner, ref object[] contextParams,
+        public void Execute (object application, IntPtr hwndOwner, ref object[] contextParams,
                              ref object[] customParams, ref wizardResult retval)
         {
             if (null == customParams)
