@@ -10,26 +10,12 @@ namespace QuavaNex.VisualStudio.CATNewPackage.Tests
     /// </summary>
     public class EngineTests
     {
-        private static Dictionary<string, string> InterfaceDico(Workspace ws, string exposedIn)
-        {
-            return new Dictionary<string, string>
-            {
-                { "NAME", "CATInterfaceCPP" },
-                { "HEADER_PATH", ws.Root + "\\MyFw\\" + exposedIn },
-                { "MODULE_NAME", "MyMod" },
-                { "MODULE_PATH", ws.Root + "\\MyFw\\MyMod.m" },
-                { "prjname", "MyMod.m" },
-                { "PROJECT_NAME", "CATIMyItf" },
-                { "prjpath", ws.ModuleLocalDirectory("MyFw") }
-            };
-        }
-
         [Fact]
         public void NewInterface_KeepsTheBranchesOfTheKeysSet_AndGeneratesItsIid()
         {
             using (var ws = new Workspace())
             {
-                var dico = InterfaceDico(ws, "PublicInterfaces");
+                var dico = ws.ModuleDico("CATInterfaceCPP", "CATIMyItf", "PublicInterfaces");
                 dico["TSRC_OUT"] = "public";
                 dico["EXPORT_NEEDED"] = "aaa";
                 dico["BASE_NAME"] = "CATIBase";
@@ -61,7 +47,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage.Tests
         {
             using (var ws = new Workspace())
             {
-                var dico = InterfaceDico(ws, @"MyMod.m\LocalInterfaces");
+                var dico = ws.ModuleDico("CATInterfaceCPP", "CATIMyItf", @"MyMod.m\LocalInterfaces");
                 dico["TSRC_OUT"] = "";
                 dico["EXPORT_NEEDED"] = "";
                 dico["HANDLER"] = "aaa";
@@ -83,7 +69,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage.Tests
         {
             using (var ws = new Workspace())
             {
-                var dico = InterfaceDico(ws, "PublicInterfaces");
+                var dico = ws.ModuleDico("CATInterfaceCPP", "CATIMyItf", "PublicInterfaces");
                 dico["NAME"] = "NoSuchSet";
                 Assert.NotEqual(0, new InfFileEngine(dico).Execute());
                 dico.Remove("NAME");

@@ -10,22 +10,6 @@ namespace QuavaNex.VisualStudio.CATNewPackage.Tests
     /// </summary>
     public class WizardJobTests
     {
-        /// <summary>The keys every module wizard sets for item PROJECT_NAME in ws\MyFw\MyMod.m.</summary>
-        private static Dictionary<string, string> ModuleDico(Workspace ws, string set, string item, string headerFolder)
-        {
-            return new Dictionary<string, string>
-            {
-                { "NAME", set },
-                { "HEADER_PATH", ws.Root + "\\MyFw\\" + headerFolder },
-                { "MODULE_NAME", "MyMod" },
-                { "MODULE_PATH", ws.Root + "\\MyFw\\MyMod.m" },
-                { "prjname", "MyMod.m" },
-                { "PROJECT_NAME", item },
-                { "prjpath", ws.ModuleLocalDirectory("MyFw") },
-                { "company", "ACME" }
-            };
-        }
-
         private const string ItfHeader =
             "// COPYRIGHT\r\n#include \"CATBaseUnknown.h\"\r\n" +
             "class ExportedByMyFw {0} : public CATBaseUnknown\r\n{{\r\n  CATDeclareInterface;\r\n" +
@@ -36,7 +20,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage.Tests
         {
             using (var ws = new Workspace())
             {
-                var dico = ModuleDico(ws, "CATStateCommand", "MyStCmd", "PrivateInterfaces");
+                var dico = ws.ModuleDico("CATStateCommand", "MyStCmd", "PrivateInterfaces");
                 dico["ARGS"] = "aaa";
                 dico["EXCLUSIVE"] = "aaa";
                 Assert.Equal(0, new InfFileEngine(dico).Execute());
@@ -53,7 +37,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage.Tests
         {
             using (var ws = new Workspace())
             {
-                Assert.Equal(0, new InfFileEngine(ModuleDico(ws, "CATCommand", "MyCmd", "PrivateInterfaces")).Execute());
+                Assert.Equal(0, new InfFileEngine(ws.ModuleDico("CATCommand", "MyCmd", "PrivateInterfaces")).Execute());
 
                 Assert.Contains("  MyCmd();", ws.Read(@"MyFw\PrivateInterfaces\MyCmd.h"));
                 string source = ws.Read(@"MyFw\MyMod.m\src\MyCmd.cpp");
@@ -67,7 +51,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage.Tests
         {
             using (var ws = new Workspace())
             {
-                var dico = ModuleDico(ws, "CATClass", "MyClass", "ProtectedInterfaces");
+                var dico = ws.ModuleDico("CATClass", "MyClass", "ProtectedInterfaces");
                 dico["EXPORT_NEEDED"] = "aaa";
                 dico["BASE_NAME"] = "MyBase";
                 Assert.Equal(0, new InfFileEngine(dico).Execute());
@@ -111,7 +95,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage.Tests
             using (var ws = new Workspace())
             {
                 string itf = ws.Write(@"OtherFw\PublicInterfaces\CATIToAdapt.h", string.Format(ItfHeader, "CATIToAdapt", "Adapt"));
-                var dico = ModuleDico(ws, "CATAdapter", "MyAdapter", @"MyMod.m\LocalInterfaces");
+                var dico = ws.ModuleDico("CATAdapter", "MyAdapter", @"MyMod.m\LocalInterfaces");
                 dico["BASE_NAME"] = "CATBaseUnknown";
                 dico["INTERFACE_NAME"] = "CATIToAdapt";
                 dico["ITF_FILE_NAME"] = itf;
@@ -133,7 +117,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage.Tests
                 ws.Write(@"MyFw\PublicInterfaces\CATIA.h", string.Format(ItfHeader, "CATIA", "DoA"));
                 ws.Write(@"MyFw\PublicInterfaces\CATIB.h", string.Format(ItfHeader, "CATIB", "DoB"));
                 ws.Write(@"OtherFw\PublicInterfaces\CATIC.h", string.Format(ItfHeader, "CATIC", "DoC"));
-                var dico = ModuleDico(ws, "CATObjectModeler", "MyComp", "PublicInterfaces");
+                var dico = ws.ModuleDico("CATObjectModeler", "MyComp", "PublicInterfaces");
                 dico["EXPORT_NEEDED"] = "aaa";
                 dico["IMPL_TYPE"] = "DataExtension";
                 dico["BASE_CLASS"] = "CATNull";

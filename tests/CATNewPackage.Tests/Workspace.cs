@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -30,6 +31,21 @@ namespace QuavaNex.VisualStudio.CATNewPackage.Tests
         public string ModuleLocalDirectory(string framework)
         {
             return Root + "\\" + framework + "\\ToolsData\\" + CatToolServices.VisualVersion + "\\";
+        }
+
+        /// <summary>The keys every module wizard sets for item PROJECT_NAME of ws\MyFw\MyMod.m.</summary>
+        public Dictionary<string, string> ModuleDico(string set, string item, string headerFolder)
+        {
+            return new Dictionary<string, string>
+            {
+                { "NAME", set },
+                { "HEADER_PATH", Root + "\\MyFw\\" + headerFolder },
+                { "MODULE_NAME", "MyMod" },
+                { "MODULE_PATH", Root + "\\MyFw\\MyMod.m" },
+                { "prjname", "MyMod.m" },
+                { "PROJECT_NAME", item },
+                { "prjpath", ModuleLocalDirectory("MyFw") }
+            };
         }
 
         /// <summary>Writes a file of the workspace; the path is relative to its root.</summary>
