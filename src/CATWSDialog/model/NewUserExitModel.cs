@@ -21,8 +21,6 @@ namespace QuavaNex.VisualStudio.CATWSDialog.model
     /// </summary>
     public class NewUserExitModel
     {
-        private IEnumerable<CatToolServices.dicoElem> _plugins;
-
         public NewUserExitModel ()
         {
             UserExits = Catalog.Read ("UserExits.txt", 2)
@@ -40,11 +38,9 @@ namespace QuavaNex.VisualStudio.CATWSDialog.model
         /// <summary>Fills AvailableFor (set it before the pane is made) and selects the first.</summary>
         public IEnumerable<CatToolServices.dicoElem> Plugins
         {
-            get { return _plugins; }
             set
             {
-                _plugins = value == null ? new List<CatToolServices.dicoElem> () : value.ToList ();
-                AvailableFor = _plugins
+                AvailableFor = (value ?? Enumerable.Empty<CatToolServices.dicoElem> ())
                     .Select (e => new CatalogItem { Name = e.Domain, Interface = e.Interface }).ToList ();
                 currentAvailableFor = AvailableFor.FirstOrDefault ();
             }
