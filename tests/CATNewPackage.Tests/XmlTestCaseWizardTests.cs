@@ -1,5 +1,6 @@
 using System;
 using EnvDTE;
+using Microsoft.Win32;
 using Xunit;
 
 namespace QuavaNex.VisualStudio.CATNewPackage.Tests
@@ -24,13 +25,27 @@ namespace QuavaNex.VisualStudio.CATNewPackage.Tests
         public void WritesTheTestCaseIntoTheTestFramework()
         {
             using (var ws = new Workspace())
+            using (var key = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion", true))
             {
-                int boxes;
-                Assert.Equal(wizardResult.wizardResultSuccess, Run(ws, "MyFw.tst", "MyTest", out boxes));
-                Assert.Equal(0, boxes);
-                string xml = ws.Read(@"MyFw.tst\FunctionTests\TestCases\MyTest.xml");
-                Assert.Contains("CNEXT", xml);
-                Assert.Contains("MyTest", xml);
+                object before = key.GetValue("RegisteredOrganization");
+                key.SetValue("RegisteredOrganization", "Geo Corp");
+                try
+                {
+                    int boxes;
+                    Assert.Equal(wizardResult.wizardResultSuccess, Run(ws, "MyFw.tst", "MyTest", out boxes));
+                    Assert.Equal(0, boxes);
+                    string xml = ws.Read(@"MyFw.tst\FunctionTests\TestCases\MyTest.xml");
+                    Assert.Contains("<!-- COPYRIGHT Geo Corp -->", xml);
+                    Assert.Contains("CNEXT", xml);
+                    Assert.Contains("MyTest", xml);
+                }
+                finally
+                {
+                    if (before == null)
+                        key.DeleteValue("RegisteredOrganization");
+                    else
+                        key.SetValue("RegisteredOrganization", before);
+                }
             }
         }
 

@@ -1,4 +1,5 @@
 using System.Configuration;
+using Microsoft.Win32;
 
 namespace QuavaNex.VisualStudio.CATSCMBase.Properties
 {
@@ -14,12 +15,22 @@ namespace QuavaNex.VisualStudio.CATSCMBase.Properties
             get { return s_default; }
         }
 
-        /// <summary>The company written in the COPYRIGHT line of the generated files.</summary>
+        /// <summary>
+        /// The company written in the COPYRIGHT line of the generated files: the stored setting when one is set,
+        /// else the organization registered on Windows.
+        /// </summary>
         [UserScopedSetting]
         [DefaultSettingValue("")]
         public string companyName
         {
-            get { return (string)this["companyName"]; }
+            get
+            {
+                var name = (string)this["companyName"];
+                if (!string.IsNullOrEmpty(name))
+                    return name;
+                using (var key = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion"))
+                    return key == null ? "" : (key.GetValue("RegisteredOrganization") as string ?? "");
+            }
             set { this["companyName"] = value; }
         }
     }

@@ -40,14 +40,28 @@ namespace QuavaNex.VisualStudio.CATNewPackage {
   [Guid("AD271112-B038-4F1A-A083-CFA683876378")]
   public sealed class CATNewPackage : Package, IVsFilterAddProjectItemDlg2, IVsFilterAddProjectItemDlg
   {
+    /// <summary>Kept so that its Opened event stays connected.</summary>
+    private SolutionEvents _solutionEvents;
+
     /// <summary>
-    /// Hands Visual Studio and the open workspace to the services the wizards run through.
+    /// Hands Visual Studio and the open workspace to the services the wizards run through,
+    /// and each workspace opened afterwards.
     /// </summary>
     protected override void Initialize()
     {
       base.Initialize();
       var dte = GetService(typeof(SDTE)) as DTE;
       CatNavig.Dte = dte;
+      SetWorkspace(dte);
+      if (dte != null)
+      {
+        _solutionEvents = dte.Events.SolutionEvents;
+        _solutionEvents.Opened += () => SetWorkspace(dte);
+      }
+    }
+
+    private static void SetWorkspace(DTE dte)
+    {
       if (dte != null && dte.Solution != null && !String.IsNullOrEmpty(dte.Solution.FullName))
         CatToolServices.Instance.CurrentWorkspacePath = Path.GetDirectoryName(dte.Solution.FullName)
             .Replace("\\ToolsData\\" + CatToolServices.VisualVersion, "");
