@@ -26,7 +26,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage2012
 
         #region Execute
 
-        public void Execute(object application, int hwndOwner, ref object[] contextParams, ref object[] customParams, ref wizardResult retval)
+        public void Execute(object application, IntPtr hwndOwner, ref object[] contextParams, ref object[] customParams, ref wizardResult retval)
         {
             if (customParams == null)
             {
@@ -357,9 +357,9 @@ namespace QuavaNex.VisualStudio.CATNewPackage2012
                         }
                     }
 
-                    hdr.Append("      virtual " + returnType + " " + methodName + parameters + ";" + "\r\n");
+                    hdr.Append("      virtual " + returnType + " " + methodName + parameters + prototype.Substring(lastParenthesis + 1).TrimEnd(charsToTrim) + ";" + "\r\n");
 
-                    cpp.Append(returnType + " " + adapterName + "::" + methodName + implParams + "\r\n" + "{");
+                    cpp.Append(returnType + " " + adapterName + "::" + methodName + implParams + prototype.Substring(lastParenthesis + 1).TrimEnd(charsToTrim) + "\r\n" + "{");
                     cpp.Append("\r\n  //TODO : Add your code here");
                     cpp.Append("\r\n}" + "\r\n" + "\r\n");
                 }
@@ -389,7 +389,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage2012
                     if (!isComments && code[i] == '/' && code[i + 1] == '/')
                     {
                         int end = code.IndexOf('\n', i + 2);
-                        i = end < 0 ? code.Length : end + 1;
+                        i = end < 0 ? code.Length : end - 1;
                         continue;
                     }
 

@@ -24,7 +24,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage2012
 
         #region Execute
 
-        public void Execute(object application, int hwndOwner, ref object[] contextParams, ref object[] customParams, ref wizardResult retval)
+        public void Execute(object application, IntPtr hwndOwner, ref object[] contextParams, ref object[] customParams, ref wizardResult retval)
         {
             if (customParams == null)
             {

@@ -218,7 +218,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage.Tests
         }
 
         [Fact]
-        public void UserExit_MethodsAreReadFromPureVirtualsWithDefaultsCommentsAndSeveralLines()
+        public void UserExit_MethodsAreReadFromPureVirtualsWithDefaultsConstCommentsAndSeveralLines()
         {
             using (var ws = new Workspace())
             {
@@ -229,18 +229,21 @@ namespace QuavaNex.VisualStudio.CATNewPackage.Tests
                     "  virtual HRESULT Second(const CATUnicodeString& iName,\r\n" +
                     "                         double iTolerance = 0.1) = 0;\r\n" +
                     "  // virtual HRESULT LineComment() = 0;\r\n" +
+                    "  virtual HRESULT Third(int iX) const = 0;\r\n" +
                     "  virtual void NotPure();\r\n};\r\n");
                 string header = "", source = "";
                 CatAdaptorInfEngine.BuildFileContents(ref header, ref source,
                     new Dictionary<string, string> { { "ITF_FILE_NAME", itf }, { "ADAPTER_NAME", "MyExit" } });
 
                 string[] declarations = header.Split(new[] { "\r\n" }, System.StringSplitOptions.RemoveEmptyEntries);
-                Assert.Equal(3, declarations.Length);
+                Assert.Equal(4, declarations.Length);
                 Assert.Equal("   public:", declarations[0]);
                 Assert.Equal("      virtual HRESULT First(int iIndex, int iMode = 0);", declarations[1]);
                 Assert.Matches(@"^      virtual HRESULT Second\(const CATUnicodeString& iName,\s+double iTolerance = 0.1\);$", declarations[2]);
+                Assert.Equal("      virtual HRESULT Third(int iX) const;", declarations[3]);
                 Assert.Contains("HRESULT MyExit::First(int iIndex,int iMode)\r\n{", source);
                 Assert.Contains("HRESULT MyExit::Second(const CATUnicodeString& iName,double iTolerance)\r\n{", source);
+                Assert.Contains("HRESULT MyExit::Third(int iX) const\r\n{", source);
                 Assert.DoesNotContain("Commented", source);
                 Assert.DoesNotContain("LineComment", source);
                 Assert.DoesNotContain("NotPure", source);

@@ -18,7 +18,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage2012
 	[System.Runtime.InteropServices.Guid("78278274-1EE1-4D75-B64E-83F11A993EC1")]
     public class NewItfCreateWizard : EnvDTE.IDTWizard
     {
-        public void Execute(Object application, int hwndOwner, ref Object[] contextParams,
+        public void Execute(Object application, IntPtr hwndOwner, ref Object[] contextParams,
 			ref Object[] customParams, ref EnvDTE.wizardResult retval)
 		{
 			if(customParams == null)

@@ -19,7 +19,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage2012
 	[System.Runtime.InteropServices.Guid("A51E2022-E2B3-4EC5-BCDE-7DAD6A0D3A1B")]
     public class NewStateCommandCreateWizard : EnvDTE.IDTWizard
     {
-		public void Execute(Object application, int hwndOwner, ref Object[] contextParams,
+		public void Execute(Object application, IntPtr hwndOwner, ref Object[] contextParams,
 			 ref Object[] customParams, ref EnvDTE.wizardResult retval)
         {
 			if(customParams == null)

@@ -334,10 +334,10 @@ namespace QuavaNex.VisualStudio.CATNewPackage
 					}
 
 					///The creation of method is writen in a .h
-					sHeaderTmp.Append("      virtual " + sReturnValue + " " + sRoutineName + sDebArgs + ";\r\n");
+					sHeaderTmp.Append("      virtual " + sReturnValue + " " + sRoutineName + sDebArgs + sArgs.Substring(firstClose + 1).TrimEnd(chsep) + ";\r\n");
 
 					///Method implementation is written in a .cpp
-					sCppTmp.Append(sReturnValue + " " + sClassName + "::" + sRoutineName + sTmpArgs + "\r\n{");
+					sCppTmp.Append(sReturnValue + " " + sClassName + "::" + sRoutineName + sTmpArgs + sArgs.Substring(firstClose + 1).TrimEnd(chsep) + "\r\n{");
 					sCppTmp.Append("\r\n  //TODO : Add your code here");
 					sCppTmp.Append("\r\n}\r\n\r\n");
 				}
