@@ -236,23 +236,23 @@ namespace QuavaNex.VisualStudio.CATNewPackage
                 throw new ArgumentNullException("sCppContent");
 
 			///The source code of the interface is read.
-	        String sCode = Dico["ITF_FILE_NAME"];
+	        String sItfFile = Dico["ITF_FILE_NAME"];
 	        String sClassName = Dico["ADAPTER_NAME"];
-	        String sInterface = File.ReadAllText(sCode);
+	        String sInterface = File.ReadAllText(sItfFile);
 
 			///The comments are removed from this code.
 			sInterface = RemoveComments(sInterface);
 
 			///Split of the document by line
 	        char[] cSeparators = {'\r', '\n'};
-			String [] itfclsslin = sInterface.Split(cSeparators);
+			String [] itfLines = sInterface.Split(cSeparators);
 			StringBuilder sHeaderTmp = new StringBuilder();
 			StringBuilder sCppTmp = new StringBuilder();
 			
 			int iLine = 0;
-			while(iLine < itfclsslin.Length)
+			while(iLine < itfLines.Length)
 			{
-				String sLine = itfclsslin[iLine ++];
+				String sLine = itfLines[iLine ++];
 
 				///case of exposition keyword : no reading of following code.
 				var regexExposition = new Regex (@"(private|protected|public)[ \t]*:");
@@ -269,7 +269,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
 				if(sLine.Contains("virtual"))
 				{
 					while (!sLine.Contains(";"))
-					    sLine += itfclsslin[iLine ++] + " ";
+					    sLine += itfLines[iLine ++] + " ";
 				}
 
 				///In the case where the line contains the keyword virtual and = 0;

@@ -44,7 +44,7 @@ public class CatEventListenerWizard : IDTWizard {
 
     private NewEV5EventListenerModel myModel = new NewEV5EventListenerModel();
 
-    private string _filepathes = "";
+    private string _filePaths = "";
 
 #region IDTWizard Members
 
@@ -173,9 +173,9 @@ public class CatEventListenerWizard : IDTWizard {
 
 
         var dicoLines = File.ReadAllLines(dicofile);
-        var toto = dicoLines.FirstOrDefault(cs => cs.IndexOf("ENOVISessionEvent") > 0);
-        if (!String.IsNullOrEmpty(toto)) {
-            var fileShortName = toto.Split()[0];
+        var sessionEventLine = dicoLines.FirstOrDefault(cs => cs.IndexOf("ENOVISessionEvent") > 0);
+        if (!String.IsNullOrEmpty(sessionEventLine)) {
+            var fileShortName = sessionEventLine.Split()[0];
 
             SaveCppPluginModifications(strfwPath, fileShortName);
             SaveHPluginModifications(strfwPath, fileShortName);
@@ -183,7 +183,7 @@ public class CatEventListenerWizard : IDTWizard {
             SaveCppClass(strfwPath);
             SaveHClass(strfwPath);
         }
-        var evtArgs = new CatAfterEventArgs(_filepathes, "", CATCommands.CATCmdNewFile, 0);
+        var evtArgs = new CatAfterEventArgs(_filePaths, "", CATCommands.CATCmdNewFile, 0);
         CatEventManager.Instance().SendAfterEvent(evtArgs);
 
         retval = wizardResult.wizardResultSuccess;
@@ -235,7 +235,7 @@ public class CatEventListenerWizard : IDTWizard {
             var txt = File.ReadAllText(str);
             txt = txt.Replace("//}}Events", sbH.ToString());
             File.WriteAllText(str, txt);
-            _filepathes = _filepathes + str + ";";
+            _filePaths = _filePaths + str + ";";
             CatNavig.OpenDoc(str);
         }
     }
@@ -284,7 +284,7 @@ public class CatEventListenerWizard : IDTWizard {
             txt = txt.Replace("//}}RegisterSection", sbCppRegisterSection.ToString());
             txt = txt.Replace("//}}DestructorSection", sbCppdestructorSection.ToString());
             File.WriteAllText(str, txt);
-            _filepathes = _filepathes + str + ";";
+            _filePaths = _filePaths + str + ";";
             CatNavig.OpenDoc(str);
         }
     }
@@ -376,7 +376,7 @@ public class CatEventListenerWizard : IDTWizard {
     private void SaveHClass(string fwPath) {
         var str = Path.Combine(fwPath, dico["ModuleName"] + ".m\\LocalInterfaces\\" + dico["PROJECT_NAME"] + ".h");
         File.WriteAllText(str, sbClassh.ToString());
-        _filepathes = _filepathes + str + ";";
+        _filePaths = _filePaths + str + ";";
         CatNavig.OpenDoc(str);
     }
     #endregion
@@ -448,7 +448,7 @@ public class CatEventListenerWizard : IDTWizard {
     private void SaveCppClass(string fwPath) {
         var str = Path.Combine(fwPath, dico["ModuleName"] + ".m\\src\\" + dico["PROJECT_NAME"] + ".cpp");
         File.WriteAllText(str, sbClassCpp.ToString());
-        _filepathes = _filepathes + str + ";";
+        _filePaths = _filePaths + str + ";";
         CatNavig.OpenDoc(str);
     }
     #endregion

@@ -24,8 +24,8 @@ namespace QuavaNex.VisualStudio.CATNewPackage
       CatContextParams lContextParams = new CatContextParams(contextParams);
 
       string lstrFiles = "";
-      string laddEnv = CatToolServices.Instance.GetEnvValue("mkmkbuild");
-      if (!string.IsNullOrEmpty(laddEnv) && laddEnv.StartsWith("6"))
+      string mkbuild = CatToolServices.Instance.GetEnvValue("mkmkbuild");
+      if (!string.IsNullOrEmpty(mkbuild) && mkbuild.StartsWith("6"))
       {
         System.Windows.MessageBox.Show("Sorry, this wizard is only for V5.", "FENDELOR - New ENOVIA V5 Plugin", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
         retval = wizardResult.wizardResultBackOut;
@@ -80,11 +80,11 @@ namespace QuavaNex.VisualStudio.CATNewPackage
             dico["HEADER_PATH"] = "ProtectedInterfaces";  //Where IUnknown files are
             dico["MORE_LINKS"] = "  JS0FM GUIDVPMServices GUIDVPMInterfaces VX0FACTO";
             // Build version management
-            if (!string.IsNullOrEmpty(laddEnv))
+            if (!string.IsNullOrEmpty(mkbuild))
             {
-              if (laddEnv.StartsWith("6") && (string.Compare(laddEnv, "641900000", StringComparison.Ordinal) < 0))
+              if (mkbuild.StartsWith("6") && (string.Compare(mkbuild, "641900000", StringComparison.Ordinal) < 0))
                 dico["BEFORE419"] = "1";
-              if (laddEnv.StartsWith("5") && (string.Compare(laddEnv, "502700000", StringComparison.Ordinal) < 0))
+              if (mkbuild.StartsWith("5") && (string.Compare(mkbuild, "502700000", StringComparison.Ordinal) < 0))
                 dico["BEFORE419"] = "1";
             }
 
@@ -198,10 +198,10 @@ namespace QuavaNex.VisualStudio.CATNewPackage
             if (!item.StartsWith("AddPrereqComponent", StringComparison.OrdinalIgnoreCase))
               continue;
 
-            int v1 = item.IndexOf("\"", StringComparison.OrdinalIgnoreCase); v1++;
-            int v2 = item.IndexOf("\"", v1, StringComparison.OrdinalIgnoreCase);
-            if (v1 > 0 && v2 > 0)
-              lst.Add(item.Substring(v1, v2 - v1));
+            int start = item.IndexOf("\"", StringComparison.OrdinalIgnoreCase); start++;
+            int end = item.IndexOf("\"", start, StringComparison.OrdinalIgnoreCase);
+            if (start > 0 && end > 0)
+              lst.Add(item.Substring(start, end - start));
           }
         }
       }

@@ -67,17 +67,17 @@ namespace QuavaNex.VisualStudio.CATNewPackage
 			}
 
 			// display the dialog box for the view
-			var xamlWizardPane = new XamlWizardDlg { Title = "Vendor - New Test Case" };
+			var wizardDlg = new XamlWizardDlg { Title = "Vendor - New Test Case" };
             
             var newTestCasePaneModel = new NewTestCasePaneModel();
         	 
             var view = new XamlNewTestCasePane(newTestCasePaneModel);
 
-			xamlWizardPane.AddWizardPage(new WizardPage(view, newTestCasePaneModel));
-			xamlWizardPane.StartDialog();
+			wizardDlg.AddWizardPage(new WizardPage(view, newTestCasePaneModel));
+			wizardDlg.StartDialog();
             retval = wizardResult.wizardResultBackOut;
 
-            if (xamlWizardPane.ShowDialog() .GetValueOrDefault() == false)
+            if (wizardDlg.ShowDialog() .GetValueOrDefault() == false)
 			{
 				retval = wizardResult.wizardResultCancel;
 				return;
@@ -87,10 +87,10 @@ namespace QuavaNex.VisualStudio.CATNewPackage
 			var modulePath = wizardContext.LocalDirectory;
 			if (modulePath != null)
 			{
-				var tempPath = modulePath.Replace("\\ToolsData\\" + CatToolServices.VisualVersion, "");
-				var tempPath1 = tempPath + projectName;
-                var tempPath2 = tempPath1 + "\\FunctionTests\\TestCases\\" + testName + ".sh";
-                if (System.IO.File.Exists(tempPath2))
+				var workspacePath = modulePath.Replace("\\ToolsData\\" + CatToolServices.VisualVersion, "");
+				var testFrameworkPath = workspacePath + projectName;
+                var testCasePath = testFrameworkPath + "\\FunctionTests\\TestCases\\" + testName + ".sh";
+                if (System.IO.File.Exists(testCasePath))
 				{
 					MessageBox.Show(CATNewPackage_nls.ATestCaseWithTheSameNameAlreadyExists);
 					return;
@@ -99,7 +99,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
 
                 var dico = new Dictionary<string, string>();
                 var excludedOss= newTestCasePaneModel.OSToExclude;
-				dico.Add("FW_PATH", tempPath1);
+				dico.Add("FW_PATH", testFrameworkPath);
 				dico.Add("PROJECT_NAME", System.IO.Path.GetFileName(testName));
 				dico.Add("NAME", "CATTestCase");
 				dico.Add("prjpath", modulePath);
@@ -112,8 +112,8 @@ namespace QuavaNex.VisualStudio.CATNewPackage
 				var key = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion");
 				if (key != null)
 				{
-					string strValue = Settings.Default.companyName;
-					dico.Add("company", strValue);
+					string sCompanyName = Settings.Default.companyName;
+					dico.Add("company", sCompanyName);
 				}
 
 				// Set Supported OS related parameters
@@ -124,7 +124,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
 				builder.Execute();
 
                 // Open the test case
-                CatNavig.OpenDoc(tempPath2); 
+                CatNavig.OpenDoc(testCasePath); 
 				retval = wizardResult.wizardResultSuccess;
 			}
 			retval = wizardResult.wizardResultSuccess;

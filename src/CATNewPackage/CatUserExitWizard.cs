@@ -32,7 +32,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
         NewUserExitModel model = new NewUserExitModel();
   
         string modulePath = "";
-        string _filepathes = "";
+        string _filePaths = "";
         string sHeaderMethods = "";
         string sCppMethods = "";
 
@@ -58,20 +58,20 @@ namespace QuavaNex.VisualStudio.CATNewPackage
             string envName = wizardContext.ProjectName;
             modulePath = Path.Combine(outPath,  wizardContext.ProjectName);
 
-            var xamlWizardPane = new XamlWizardDlg
+            var wizardDlg = new XamlWizardDlg
                                      {
                                          Title = "Vendor - New ENOVIA V5 User Exit"
                                      };
 
 
 
-            model.Plugins = GetPluGinList();
+            model.Plugins = GetPluginList();
             var view = new UserExitPane(model);
-            xamlWizardPane.AddWizardPage(new WizardPage { view = view, model = model });
-            xamlWizardPane.StartDialog();
+            wizardDlg.AddWizardPage(new WizardPage { view = view, model = model });
+            wizardDlg.StartDialog();
 
             retval = wizardResult.wizardResultBackOut;
-            if (xamlWizardPane.ShowDialog().GetValueOrDefault() == false)
+            if (wizardDlg.ShowDialog().GetValueOrDefault() == false)
             {
                 retval = wizardResult.wizardResultCancel;
                 return;
@@ -153,7 +153,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
             retval = wizardResult.wizardResultSuccess;
 
             // for handling new items in Change/Built view
-            CatEventManager.Instance().SendAfterEvent( new CatAfterEventArgs(_filepathes, "", CATCommands.CATCmdNewFiles, 0));
+            CatEventManager.Instance().SendAfterEvent( new CatAfterEventArgs(_filePaths, "", CATCommands.CATCmdNewFiles, 0));
 
         }
 
@@ -201,7 +201,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
 
             string cppPath = Path.Combine(modulePath, "src", dico["PROJECT_NAME"] + ".cpp");
             File.WriteAllText(cppPath, sbody.ToString());
-            _filepathes = _filepathes + cppPath + ";";
+            _filePaths = _filePaths + cppPath + ";";
             CatNavig.OpenDoc(cppPath);
 
         }
@@ -264,12 +264,12 @@ namespace QuavaNex.VisualStudio.CATNewPackage
 
             string hPath = Path.Combine(this.modulePath, "LocalInterfaces", dico["PROJECT_NAME"] + ".h");
             File.WriteAllText(hPath, sbody.ToString());
-            _filepathes = _filepathes + hPath+";";
+            _filePaths = _filePaths + hPath+";";
             CatNavig.OpenDoc(hPath);
 
         }
 
-        public IEnumerable<CatToolServices.dicoElem> GetPluGinList()
+        public IEnumerable<CatToolServices.dicoElem> GetPluginList()
         {
             return CatToolServices.GetDicoList().Where(x => x.Domain.StartsWith("T_ENOVPlugin"));
         }

@@ -102,12 +102,12 @@ namespace QuavaNex.VisualStudio.CATNewPackage
              dico ["HEADER_PATH"] = "ProtectedInterfaces";
              dico ["MORE_LINKS"] = "  CATApplicationFrame CATObjectModelerBase " + dico ["WORKSHOP_NAME"];
 
-             var vv = CatToolServices.Instance.GetEnvValue("mkmkbuild");
-             if (!string.IsNullOrEmpty(vv))
+             var mkbuild = CatToolServices.Instance.GetEnvValue("mkmkbuild");
+             if (!string.IsNullOrEmpty(mkbuild))
                  {
-                   if (vv.StartsWith("6") && (String.Compare(vv,"641900000", StringComparison.Ordinal) < 0))
+                   if (mkbuild.StartsWith("6") && (String.Compare(mkbuild,"641900000", StringComparison.Ordinal) < 0))
                      dico["BEFORE419"] = "1";
-                   if (vv.StartsWith("5") && (String.Compare(vv,"502700000", StringComparison.Ordinal) < 0))
+                   if (mkbuild.StartsWith("5") && (String.Compare(mkbuild,"502700000", StringComparison.Ordinal) < 0))
                      dico["BEFORE419"] = "1";
                  }
                ExecuteInfFile();

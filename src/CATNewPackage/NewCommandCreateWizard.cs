@@ -60,34 +60,34 @@ namespace QuavaNex.VisualStudio.CATNewPackage
                 return;
             }
 
-            Dictionary<string, string> memService = new Dictionary<string, string>();
+            Dictionary<string, string> dico = new Dictionary<string, string>();
 
             if (model.WithArgs)
-                memService.Add("ARGS", "aaa");
+                dico.Add("ARGS", "aaa");
             if (model.IsExclusive)
-                memService.Add("EXCLUSIVE", "aaa");
+                dico.Add("EXCLUSIVE", "aaa");
 
             string prjpath = prjdir.Replace ("\\ToolsData\\" + CatToolServices.VisualVersion, "");
 
             string modpath = Path.Combine(prjpath, prjname);
             string hpath = Path.Combine(prjpath, "PrivateInterfaces");
-            memService.Add("HEADER_PATH", hpath);
-            memService.Add("MODULE_NAME", Path.GetFileNameWithoutExtension(prjname));
-            memService.Add("MODULE_PATH", modpath);
+            dico.Add("HEADER_PATH", hpath);
+            dico.Add("MODULE_NAME", Path.GetFileNameWithoutExtension(prjname));
+            dico.Add("MODULE_PATH", modpath);
 
             if (contextParams.Length > 5)
             {
-                memService.Add("prjname", contextParamsConst.ProjectName);
-                memService.Add("PROJECT_NAME", contextParamsConst.ItemName);
-                memService.Add("prjpath", contextParamsConst.LocalDirectory);
-                memService.Add("templatepath", contextParamsConst.InstallationDirectory);
+                dico.Add("prjname", contextParamsConst.ProjectName);
+                dico.Add("PROJECT_NAME", contextParamsConst.ItemName);
+                dico.Add("prjpath", contextParamsConst.LocalDirectory);
+                dico.Add("templatepath", contextParamsConst.InstallationDirectory);
                 var localKey = Registry.LocalMachine;
                 var key =
                     localKey.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion");
                 if (null != key)
                 {
                     var company = CATSCMBase.Properties.Settings.Default.companyName;
-                    memService.Add("company", company);
+                    dico.Add("company", company);
                 }
             }
 
@@ -99,10 +99,10 @@ namespace QuavaNex.VisualStudio.CATNewPackage
                 if (value.Length > 0)
                     value = value.Substring(0, value.Length - 1);
                 if (index > 0)
-                    memService.Add(name, value);
+                    dico.Add(name, value);
             }
 
-            InfFileEngine infe = new InfFileEngine(memService);
+            InfFileEngine infe = new InfFileEngine(dico);
             infe.Execute();
 
             // On modif l'imake pour ajouter le module

@@ -35,28 +35,28 @@ namespace QuavaNex.VisualStudio.CATNewPackage
       var memContext = new CatContextParams(contextParams);
 
       // DataContext initialization
-      var trGenDlg = new XamlWizardDlg() { Title = "3DS - New Interface" };
-      var ftModel = new NewInterfacePaneModel() { classname = memContext.ItemName };
-      var trExtendedPane = new XamlNewItfPane(ftModel);
-      trGenDlg.AddWizardPage(new WizardPage { view = trExtendedPane, model = ftModel });
+      var wizardDlg = new XamlWizardDlg() { Title = "3DS - New Interface" };
+      var model = new NewInterfacePaneModel() { classname = memContext.ItemName };
+      var view = new XamlNewItfPane(model);
+      wizardDlg.AddWizardPage(new WizardPage { view = view, model = model });
 
-      trGenDlg.StartDialog();
+      wizardDlg.StartDialog();
       retval = wizardResult.wizardResultFailure;
 
       var sLocalWizardDirPath = memContext.LocalDirectory;
       if (sLocalWizardDirPath == null ||
           !sLocalWizardDirPath.Contains("ToolsData")) return;
 
-      var sModuleProjageName = memContext.ProjectName;
+      var sModuleProjectName = memContext.ProjectName;
 
-      if (!CatModule.IsAModule(sModuleProjageName))
+      if (!CatModule.IsAModule(sModuleProjectName))
       {
         System.Windows.Forms.MessageBox.Show(CATNewPackage_nls.NotAModuleProject);
         retval = wizardResult.wizardResultBackOut;
         return;
       }
 
-      var bDialogContinuation = trGenDlg.ShowDialog();
+      var bDialogContinuation = wizardDlg.ShowDialog();
       if (bDialogContinuation == null || !bDialogContinuation.Value)
       {
         //We cancel
@@ -66,14 +66,14 @@ namespace QuavaNex.VisualStudio.CATNewPackage
 
       var dicoParamForInf = new Dictionary<string, string>();
 
-      var sParentClass = ftModel.ParentClass;
+      var sParentClass = model.ParentClass;
 
-      var exposition = ftModel.ClassExposition;
+      var exposition = model.ClassExposition;
 
       var sModuleNotToolsDataPath = sLocalWizardDirPath.Replace("\\ToolsData\\"+
           CatToolServices.VisualVersion, "");
 
-      var sModuleNotToolsDataPath2 = Path.Combine(sModuleNotToolsDataPath, sModuleProjageName);
+      var sModuleNotToolsDataPath2 = Path.Combine(sModuleNotToolsDataPath, sModuleProjectName);
 
 	  var sInterfLibSubDirGeneral = "";
         
@@ -101,13 +101,13 @@ namespace QuavaNex.VisualStudio.CATNewPackage
         dicoParamForInf.Add("EXPORT_NEEDED", "aaa");
 
       dicoParamForInf.Add("HEADER_PATH", sInterfLibSubDirGeneral);
-      dicoParamForInf.Add("MODULE_NAME", Path.GetFileNameWithoutExtension(sModuleProjageName));
+      dicoParamForInf.Add("MODULE_NAME", Path.GetFileNameWithoutExtension(sModuleProjectName));
       dicoParamForInf.Add("MODULE_PATH", sModuleNotToolsDataPath2);
 
       if (sParentClass != null && sParentClass.Length > 0)
         dicoParamForInf.Add("BASE_NAME", sParentClass);
 
-      if (ftModel.WithHandler)
+      if (model.WithHandler)
         dicoParamForInf.Add("HANDLER", "aaa");
 
       if (contextParams.Length > 5)
@@ -136,7 +136,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
         if (sTagValue.Length > 0)
           sTagValue = sTagValue.Substring(0, sTagValue.Length - 1);
 
-        if (sTag == "NAME" && ftModel.WithIDL)
+        if (sTag == "NAME" && model.WithIDL)
           sTagValue = "CATInterfaceIDL";
 
         if (iIndex > 0)
@@ -146,7 +146,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
       var infEngine = new CatItfInfEngine(dicoParamForInf);
       infEngine.Execute();
 
-      if (!ftModel.WithIDL)
+      if (!model.WithIDL)
       {
         var generatedUuid = infEngine.GetUuid();
 

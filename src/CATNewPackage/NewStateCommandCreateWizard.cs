@@ -33,28 +33,28 @@ namespace QuavaNex.VisualStudio.CATNewPackage
       var memContext = new CatContextParams(contextParams);
 
       // DataContext initialization
-      var trGenDlg = new XamlWizardDlg() { Title = "3DS - New State Command" };
-      var ftModel = new NewCommandPaneModel(memContext.ItemName);
-      var trExtendedPane = new XamlNewCommandPane(ftModel);
-      trGenDlg.AddWizardPage(new WizardPage { view = trExtendedPane, model = ftModel });
+      var wizardDlg = new XamlWizardDlg() { Title = "3DS - New State Command" };
+      var model = new NewCommandPaneModel(memContext.ItemName);
+      var view = new XamlNewCommandPane(model);
+      wizardDlg.AddWizardPage(new WizardPage { view = view, model = model });
 
-      trGenDlg.StartDialog();
+      wizardDlg.StartDialog();
       retval = wizardResult.wizardResultFailure;
 
       var sLocalWizardDirPath = memContext.LocalDirectory;
       if (sLocalWizardDirPath == null ||
           !sLocalWizardDirPath.Contains("ToolsData")) return;
 
-      var sModuleProjageName = memContext.ProjectName;
+      var sModuleProjectName = memContext.ProjectName;
 
-      if (!CatModule.IsAModule(sModuleProjageName))
+      if (!CatModule.IsAModule(sModuleProjectName))
       {
         System.Windows.Forms.MessageBox.Show(CATNewPackage_nls.NotAModuleProject);
         retval = wizardResult.wizardResultBackOut;
         return;
       }
 
-      var bDialogContinuation = trGenDlg.ShowDialog();
+      var bDialogContinuation = wizardDlg.ShowDialog();
       if (bDialogContinuation == null || !bDialogContinuation.Value)
       {
         //We cancel
@@ -63,17 +63,17 @@ namespace QuavaNex.VisualStudio.CATNewPackage
       }
 
       var dicoParamForInf = new Dictionary<string, string>();
-      if (ftModel.WithArgs) dicoParamForInf.Add("ARGS", "aaa");
-      if (ftModel.IsExclusive) dicoParamForInf.Add("EXCLUSIVE", "aaa");
+      if (model.WithArgs) dicoParamForInf.Add("ARGS", "aaa");
+      if (model.IsExclusive) dicoParamForInf.Add("EXCLUSIVE", "aaa");
 
       var sModuleNotToolsDataPath = sLocalWizardDirPath.Replace("\\ToolsData\\"+
           CatToolServices.VisualVersion, "");
-      var sModuleNotToolsDataPath2 = Path.Combine(sModuleNotToolsDataPath, sModuleProjageName);
+      var sModuleNotToolsDataPath2 = Path.Combine(sModuleNotToolsDataPath, sModuleProjectName);
 
       var sPrivateInterfaceDir = Path.Combine(sModuleNotToolsDataPath, "PrivateInterfaces");
       dicoParamForInf.Add("HEADER_PATH", sPrivateInterfaceDir);
 
-      dicoParamForInf.Add("MODULE_NAME", Path.GetFileNameWithoutExtension(sModuleProjageName));
+      dicoParamForInf.Add("MODULE_NAME", Path.GetFileNameWithoutExtension(sModuleProjectName));
       dicoParamForInf.Add("MODULE_PATH", sModuleNotToolsDataPath2);
 
       if (contextParams.Length > 5)

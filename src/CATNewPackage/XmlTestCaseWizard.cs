@@ -27,9 +27,9 @@ namespace QuavaNex.VisualStudio.CATNewPackage
 
       var memContext = new CatContextParams(contextParams);
 
-      string sModuleProjageName = memContext.ProjectName;
+      string sModuleProjectName = memContext.ProjectName;
       string sClassName = memContext.ItemName;
-      if (!sModuleProjageName.EndsWith(".tst", StringComparison.Ordinal))
+      if (!sModuleProjectName.EndsWith(".tst", StringComparison.Ordinal))
       {
         System.Windows.Forms.MessageBox.Show(
             CATNewPackage_nls.PleaseSelectATestFrameworkToCreateATestCas);
@@ -42,11 +42,11 @@ namespace QuavaNex.VisualStudio.CATNewPackage
         string sModuleNotToolsDataPath =
             sLocalWizardDirPath.Replace("\\ToolsData\\" + CatToolServices.VisualVersion, "");
 
-        string sCATTestFramework = sModuleNotToolsDataPath + sModuleProjageName;
-        string sCATModuleDirPath = sCATTestFramework + "\\FunctionTests\\TestCases\\" +
+        string sCATTestFramework = sModuleNotToolsDataPath + sModuleProjectName;
+        string sTestCaseFilePath = sCATTestFramework + "\\FunctionTests\\TestCases\\" +
                                    sClassName + ".xml";
 
-        if (File.Exists(sCATModuleDirPath))
+        if (File.Exists(sTestCaseFilePath))
         {
           System.Windows.Forms.MessageBox.Show(
               CATNewPackage_nls.ATestCaseWithTheSameNameAlreadyExists);
@@ -72,7 +72,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
         var dynEngine = new InfFileEngine(dicoParamForInf);
         dynEngine.Execute();
 
-        CatNavig.OpenDoc(sCATModuleDirPath);
+        CatNavig.OpenDoc(sTestCaseFilePath);
       }
 
       retval = wizardResult.wizardResultSuccess;

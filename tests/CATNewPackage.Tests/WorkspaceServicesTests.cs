@@ -53,7 +53,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage.Tests
                 Assert.Equal(new[] { "MyListener", "MyWkb", "T_ENOVPluginMyPlug" }, entries.Select(e => e.Domain));
                 Assert.Equal("CATIWorkbench", entries[1].Interface);
 
-                var plugins = new CatUserExitWizard().GetPluGinList().ToList();
+                var plugins = new CatUserExitWizard().GetPluginList().ToList();
                 Assert.Equal("T_ENOVPluginMyPlug", Assert.Single(plugins).Domain);
             }
         }
