@@ -181,7 +181,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
             }
           }
           // 500838 End 
-          using (StreamWriter tmp = new StreamWriter(fpath, true))
+          using (StreamWriter writer = new StreamWriter(fpath, true))
           {
             string pName = wizardModel.AssociatedFeature;
             if (pName.Length < 1)
@@ -191,10 +191,10 @@ namespace QuavaNex.VisualStudio.CATNewPackage
             {
               itemName = s;
               string cname = itemName.Substring(itemName.LastIndexOf('-') + 1);
-              tmp.WriteLine(pName + " " + cname + " lib" + dico["MODULE_NAME"]);
+              writer.WriteLine(pName + " " + cname + " lib" + dico["MODULE_NAME"]);
             }
-            tmp.WriteLine(" ");
-            tmp.Flush();
+            writer.WriteLine(" ");
+            writer.Flush();
           }
           CatNavig.OpenDoc(fpath);
         }
@@ -226,27 +226,27 @@ namespace QuavaNex.VisualStudio.CATNewPackage
           if (!pstr.StartsWith("NewItf", StringComparison.Ordinal))
             continue;
 
-          string ref_item = Dico[pstr];
-          string[] item_items = ref_item.Split('-');
+          string itf = Dico[pstr];
+          string[] itfParts = itf.Split('-');
 
-          if (item_items.Length == 2)
+          if (itfParts.Length == 2)
           {
-            if (item_items[0] == "TIE")
+            if (itfParts[0] == "TIE")
             {
               // Declaration of TIE
-              _swDest.WriteLine("#include \"TIE_{0}.h\"", item_items[1]);
-              _swDest.WriteLine("TIE_{0}({1});", item_items[1], Dico["PROJECT_NAME"]);
+              _swDest.WriteLine("#include \"TIE_{0}.h\"", itfParts[1]);
+              _swDest.WriteLine("TIE_{0}({1});", itfParts[1], Dico["PROJECT_NAME"]);
             }
-            else if (item_items[0] == "BOA")
+            else if (itfParts[0] == "BOA")
             {
               // Declaration of BOA
-              _swDest.WriteLine("CATImplementBOA({0},{1});", item_items[1], Dico["PROJECT_NAME"]);
+              _swDest.WriteLine("CATImplementBOA({0},{1});", itfParts[1], Dico["PROJECT_NAME"]);
             }
             else
             {
               // Declaration of TIECHAIN - default
-              _swDest.WriteLine("#include \"TIE_{0}.h\"", item_items[1]);
-              _swDest.WriteLine("TIEchain_{0}({1});", item_items[1], Dico["PROJECT_NAME"]);
+              _swDest.WriteLine("#include \"TIE_{0}.h\"", itfParts[1]);
+              _swDest.WriteLine("TIEchain_{0}({1});", itfParts[1], Dico["PROJECT_NAME"]);
             }
             cs = "";
           }
@@ -263,87 +263,87 @@ namespace QuavaNex.VisualStudio.CATNewPackage
           if (!pstr.StartsWith("NewItf", StringComparison.Ordinal))
             continue;
 
-          string ref_item = Dico[pstr];
-          string[] item_items = ref_item.Split('-');
+          string itf = Dico[pstr];
+          string[] itfParts = itf.Split('-');
 
-          if (item_items.Length > 0)
+          if (itfParts.Length > 0)
           {
             string modname = Path.GetDirectoryName(Dico["MODULE_PATH"]);
             modname = Path.GetFileName(modname);
 
-            string path = CatNavig.SearchCorrespondingHeader(modname, Dico["prjname"], item_items[1] + ".h");
+            string path = CatNavig.SearchCorrespondingHeader(modname, Dico["prjname"], itfParts[1] + ".h");
 
             if (File.Exists(path))
             {
               _swDest.WriteLine("\t//------------------------------------");
-              _swDest.WriteLine("\t//\t" + item_items[1]);
+              _swDest.WriteLine("\t//\t" + itfParts[1]);
               _swDest.WriteLine("\t//------------------------------------");
-              using (StreamReader tmp = new StreamReader(path))
+              using (StreamReader reader = new StreamReader(path))
               {
-                string story = "";
+                string line = "";
 
-                while ((story != null) && ((!story.Contains("class")) || (!story.Contains(":"))) && (!tmp.EndOfStream))
-                  story = tmp.ReadLine();
+                while ((line != null) && ((!line.Contains("class")) || (!line.Contains(":"))) && (!reader.EndOfStream))
+                  line = reader.ReadLine();
 
-                story = "";
+                line = "";
                 do
                 {
-                  story = story + "\r\n" + tmp.ReadLine();
+                  line = line + "\r\n" + reader.ReadLine();
 
                   // Removes comments from header 
-                  int cindex = story.IndexOf("////", StringComparison.Ordinal);
+                  int cindex = line.IndexOf("////", StringComparison.Ordinal);
                   if (cindex > 0)
-                    story = story.Substring(0, cindex);
+                    line = line.Substring(0, cindex);
 
-                  if (story.Contains("{"))
+                  if (line.Contains("{"))
                   {
-                    story = "";
+                    line = "";
                     continue;
                   }
-                  if (story.Contains("}"))
+                  if (line.Contains("}"))
                     break;
-                  if (story.Contains("CATDeclareInterface"))
+                  if (line.Contains("CATDeclareInterface"))
                   {
-                    story = "";
+                    line = "";
                     continue;
                   }
 
-                  if (!story.Contains("=0") && !story.Contains("= 0"))
+                  if (!line.Contains("=0") && !line.Contains("= 0"))
                     continue;
 
                   // Removes comments in header
                   // Uncomments \*..*\ sequences
-                  int i1 = story.IndexOf("/*", StringComparison.Ordinal);
-                  int i2 = story.IndexOf("*/", StringComparison.Ordinal);
+                  int i1 = line.IndexOf("/*", StringComparison.Ordinal);
+                  int i2 = line.IndexOf("*/", StringComparison.Ordinal);
                   while (i1 >= 0 || (i2 >= 0))
                   {
                     if ((i1 >= 0) && (i2 >= 0))
                     {
-                      string pre = story.Substring(0, i1);
-                      string post = (i2 < (story.Length - 2)) ? story.Substring(i2 + 2) : "";
-                      story = pre + post;
+                      string pre = line.Substring(0, i1);
+                      string post = (i2 < (line.Length - 2)) ? line.Substring(i2 + 2) : "";
+                      line = pre + post;
                     }
                     else if (i1 >= 0)
                     {
-                      story = story.Substring(0, i1);
+                      line = line.Substring(0, i1);
                     }
                     else
-                      story = (i2 < (story.Length - 2)) ? story.Substring(i2 + 2) : "";
-                    i1 = story.IndexOf("/*", StringComparison.Ordinal);
-                    i2 = story.IndexOf("*/", StringComparison.Ordinal);
+                      line = (i2 < (line.Length - 2)) ? line.Substring(i2 + 2) : "";
+                    i1 = line.IndexOf("/*", StringComparison.Ordinal);
+                    i2 = line.IndexOf("*/", StringComparison.Ordinal);
                   }
 
-                  if (!story.Contains("=0") && !story.Contains("= 0"))
+                  if (!line.Contains("=0") && !line.Contains("= 0"))
                     continue;
 
-                  story = story.Replace("=0", "");
-                  story = story.Replace("= 0", "");
+                  line = line.Replace("=0", "");
+                  line = line.Replace("= 0", "");
 
-                  if (story.Length > 2)
-                    _swDest.WriteLine(story);
+                  if (line.Length > 2)
+                    _swDest.WriteLine(line);
 
-                  story = "";
-                } while (!tmp.EndOfStream);
+                  line = "";
+                } while (!reader.EndOfStream);
               }
             }
           }
@@ -359,90 +359,90 @@ namespace QuavaNex.VisualStudio.CATNewPackage
           if (!pstr.StartsWith("NewItf", StringComparison.Ordinal))
             continue;
 
-          string ref_item = Dico[pstr];
-          string[] item_items = ref_item.Split('-');
+          string itf = Dico[pstr];
+          string[] itfParts = itf.Split('-');
 
-          if (item_items.Length > 0)
+          if (itfParts.Length > 0)
           {
             string modname = Path.GetDirectoryName(Dico["MODULE_PATH"]);
             modname = Path.GetFileName(modname);
 
-            string path = CatNavig.SearchCorrespondingHeader(modname, Dico["prjname"], item_items[1] + ".h");
+            string path = CatNavig.SearchCorrespondingHeader(modname, Dico["prjname"], itfParts[1] + ".h");
 
             if (File.Exists(path))
             {
               _swDest.WriteLine("\t//------------------------------------");
-              _swDest.WriteLine("\t//\t" + item_items[1]);
+              _swDest.WriteLine("\t//\t" + itfParts[1]);
               _swDest.WriteLine("\t//------------------------------------");
-              using (StreamReader tmp = new StreamReader(path))
+              using (StreamReader reader = new StreamReader(path))
               {
-                string story = "";
+                string line = "";
 
-                while ((story != null) && ((!story.Contains("class")) || (!story.Contains(":"))) && (!tmp.EndOfStream))
-                  story = tmp.ReadLine();
+                while ((line != null) && ((!line.Contains("class")) || (!line.Contains(":"))) && (!reader.EndOfStream))
+                  line = reader.ReadLine();
 
-                story = "";
+                line = "";
                 do
                 {
-                  story = story + "\r\n" + tmp.ReadLine();
+                  line = line + "\r\n" + reader.ReadLine();
                   // Remove comments
-                  int i = story.IndexOf("////", StringComparison.Ordinal);
+                  int i = line.IndexOf("////", StringComparison.Ordinal);
                   if (i > 0)
-                    story = story.Substring(0, i);
+                    line = line.Substring(0, i);
 
-                  if (story.Contains("{"))
+                  if (line.Contains("{"))
                   {
-                    story = "";
+                    line = "";
                     continue;
                   }
 
-                  if (story.Contains("}"))
+                  if (line.Contains("}"))
                     break;
 
-                  if (story.Contains("CATDeclareInterface"))
+                  if (line.Contains("CATDeclareInterface"))
                   {
-                    story = "";
+                    line = "";
                     continue;
                   }
 
-                  if ((story.Contains("public")) || (story.Contains("protected")))
+                  if ((line.Contains("public")) || (line.Contains("protected")))
                   {
-                    story = "";
+                    line = "";
                     continue;
                   }
 
-                  if (!story.Contains("=0") && !story.Contains("= 0"))
+                  if (!line.Contains("=0") && !line.Contains("= 0"))
                     continue;
 
                   // Removes comments in header
                   // Uncomments \*..*\ sequences
-                  int i1 = story.IndexOf("/*", StringComparison.Ordinal);
-                  int i2 = story.IndexOf("*/", StringComparison.Ordinal);
+                  int i1 = line.IndexOf("/*", StringComparison.Ordinal);
+                  int i2 = line.IndexOf("*/", StringComparison.Ordinal);
                   while (i1 >= 0 || (i2 >= 0))
                   {
                     if ((i1 >= 0) && (i2 >= 0))
                     {
-                      string pre = story.Substring(0, i1);
-                      string post = (i2 < (story.Length - 2)) ? story.Substring(i2 + 2) : "";
-                      story = pre + post;
+                      string pre = line.Substring(0, i1);
+                      string post = (i2 < (line.Length - 2)) ? line.Substring(i2 + 2) : "";
+                      line = pre + post;
                     }
                     else if (i1 >= 0)
                     {
-                      story = story.Substring(0, i1);
+                      line = line.Substring(0, i1);
                     }
                     else
-                      story = (i2 < (story.Length - 2)) ? story.Substring(i2 + 2) : "";
-                    i1 = story.IndexOf("/*", StringComparison.Ordinal);
-                    i2 = story.IndexOf("*/", StringComparison.Ordinal);
+                      line = (i2 < (line.Length - 2)) ? line.Substring(i2 + 2) : "";
+                    i1 = line.IndexOf("/*", StringComparison.Ordinal);
+                    i2 = line.IndexOf("*/", StringComparison.Ordinal);
                   }
 
-                  if (!story.Contains("=0") && !story.Contains("= 0"))
+                  if (!line.Contains("=0") && !line.Contains("= 0"))
                     continue;
 
-                  story = story.Replace("__stdcall", "");
-                  story = story.Replace("virtual", "");
+                  line = line.Replace("__stdcall", "");
+                  line = line.Replace("virtual", "");
 
-                  var splitted = story.Trim(" \t\r\n".ToCharArray()).Split(' ');
+                  var splitted = line.Trim(" \t\r\n".ToCharArray()).Split(' ');
                   // add context classname before method name
                   if (splitted.Length > 1)
                   {
@@ -450,18 +450,18 @@ namespace QuavaNex.VisualStudio.CATNewPackage
                     if (splitted[0] == "const")
                       index++;
                     splitted[index] = Dico["PROJECT_NAME"] + "::" + splitted[index].Trim();
-                    story = splitted.Aggregate("", s_reducer);
+                    line = splitted.Aggregate("", s_reducer);
                   }
 
-                  story = story.Replace(";", "");
-                  story = story.Replace("=0", "{\r\nthrow std::exception(\"Method not implemented.\");\r\n}");
-                  story = story.Replace("= 0", "{\r\nthrow std::exception(\"Method not implemented.\");\r\n}");
+                  line = line.Replace(";", "");
+                  line = line.Replace("=0", "{\r\nthrow std::exception(\"Method not implemented.\");\r\n}");
+                  line = line.Replace("= 0", "{\r\nthrow std::exception(\"Method not implemented.\");\r\n}");
 
-                  if (story.Length > 2)
-                    _swDest.WriteLine(story);
+                  if (line.Length > 2)
+                    _swDest.WriteLine(line);
 
-                  story = "";
-                } while (!tmp.EndOfStream);
+                  line = "";
+                } while (!reader.EndOfStream);
               }
             }
           }
