@@ -17,7 +17,6 @@ using EnvDTE;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
-using IOPath = System.IO.Path;
 using Path = System.IO.Path;
 
 namespace QuavaNex.VisualStudio.CATNewPackage {

@@ -68,7 +68,6 @@ namespace QuavaNex.VisualStudio.CATNewPackage
             String sIntName = newAdapterPaneModel.interfaceName;
             String sDirCXX = sProjectPath.Trim('\\');
             String filter = sDirCXX.Substring(sDirCXX.LastIndexOf("\\", StringComparison.Ordinal) + 1);
-            String sProjectPathInCatIa = CatToolServices.FromFullPathToRelative(sDirCXX);
 
             //No physical location of interface is needed.
             

@@ -30,8 +30,8 @@ namespace QuavaNex.VisualStudio.CATNewPackage
       string localDirectory = lContextParams.LocalDirectory;
       if (localDirectory == null || !localDirectory.Contains("ToolsData"))
         return;
-      string itemName = lContextParams.ProjectName;
-      if (!(CatModule.IsAModule(itemName)))
+      string prjname = lContextParams.ProjectName;
+      if (!(CatModule.IsAModule(prjname)))
       {
         MessageBox.Show(CATNewPackage_nls.NotAModuleProject);
         retval = wizardResult.wizardResultFailure;
@@ -55,10 +55,10 @@ namespace QuavaNex.VisualStudio.CATNewPackage
         string ParentClass = wizardModel.ParentClass;
         NewClassPaneModel.Exposition exposition = wizardModel.ClassExposition;
 
-        if (itemName == null)
+        if (prjname == null)
           return;
         string prjpath = localDirectory.Replace("\\ToolsData\\" + CatToolServices.VisualVersion, "");
-        string fullPath = Path.Combine(prjpath, itemName);
+        string fullPath = Path.Combine(prjpath, prjname);
 
         string headerpath = "";
 
@@ -112,7 +112,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
           dico.Add("EXPORT_NEEDED", "aaa");
 
         dico.Add("HEADER_PATH", headerpath);
-        dico.Add("MODULE_NAME", Path.GetFileNameWithoutExtension(itemName));
+        dico.Add("MODULE_NAME", Path.GetFileNameWithoutExtension(prjname));
         dico.Add("MODULE_PATH", fullPath);
 
 
@@ -133,9 +133,8 @@ namespace QuavaNex.VisualStudio.CATNewPackage
           }
         }
 
-        foreach (string t in customParams)
+        foreach (string param in customParams)
         {
-          string param = t;
           int equal = param.LastIndexOf("=", StringComparison.Ordinal);
           string nstr = param.Substring(0, equal).Trim();
           string vstr = param.Substring(equal + 1).Trim();
@@ -170,7 +169,6 @@ namespace QuavaNex.VisualStudio.CATNewPackage
           fpath += String.Format("{0}{1}.dic", Path.DirectorySeparatorChar, folderName);
           if (!CatLicenseManager.IsInternal())
             fpath += "o";
-          // 500838 Begin 
           if (File.Exists(fpath))
           {
             bool isreadonly = (File.GetAttributes(fpath) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly;
@@ -180,7 +178,6 @@ namespace QuavaNex.VisualStudio.CATNewPackage
               File.SetAttributes(fpath, FileAttributes.Normal);
             }
           }
-          // 500838 End 
           using (StreamWriter writer = new StreamWriter(fpath, true))
           {
             string pName = wizardModel.AssociatedFeature;
@@ -189,8 +186,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
 
             foreach (string s in wizardModel.InterfacesToImplement)
             {
-              itemName = s;
-              string cname = itemName.Substring(itemName.LastIndexOf('-') + 1);
+              string cname = s.Substring(s.LastIndexOf('-') + 1);
               writer.WriteLine(pName + " " + cname + " lib" + dico["MODULE_NAME"]);
             }
             writer.WriteLine(" ");
@@ -220,13 +216,12 @@ namespace QuavaNex.VisualStudio.CATNewPackage
         throw new ArgumentNullException("cs");
       if (cs.Contains("[!ItfDeclarations"))
       {
-        foreach (var keystr in Dico.Keys)
+        foreach (var key in Dico.Keys)
         {
-          string pstr = keystr;
-          if (!pstr.StartsWith("NewItf", StringComparison.Ordinal))
+          if (!key.StartsWith("NewItf", StringComparison.Ordinal))
             continue;
 
-          string itf = Dico[pstr];
+          string itf = Dico[key];
           string[] itfParts = itf.Split('-');
 
           if (itfParts.Length == 2)
@@ -257,13 +252,12 @@ namespace QuavaNex.VisualStudio.CATNewPackage
       {
         cs = "";
 
-        foreach (var keystr in Dico.Keys)
+        foreach (var key in Dico.Keys)
         {
-          string pstr = keystr;
-          if (!pstr.StartsWith("NewItf", StringComparison.Ordinal))
+          if (!key.StartsWith("NewItf", StringComparison.Ordinal))
             continue;
 
-          string itf = Dico[pstr];
+          string itf = Dico[key];
           string[] itfParts = itf.Split('-');
 
           if (itfParts.Length > 0)
@@ -353,13 +347,12 @@ namespace QuavaNex.VisualStudio.CATNewPackage
       {
         cs = "";
 
-        foreach (var keystr in Dico.Keys)
+        foreach (var key in Dico.Keys)
         {
-          string pstr = keystr;
-          if (!pstr.StartsWith("NewItf", StringComparison.Ordinal))
+          if (!key.StartsWith("NewItf", StringComparison.Ordinal))
             continue;
 
-          string itf = Dico[pstr];
+          string itf = Dico[key];
           string[] itfParts = itf.Split('-');
 
           if (itfParts.Length > 0)

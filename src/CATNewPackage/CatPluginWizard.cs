@@ -56,10 +56,8 @@ namespace QuavaNex.VisualStudio.CATNewPackage
               }
             }
 
-            foreach (string t in customParams)
+            foreach (string param in customParams)
             {
-              string param = t;
-
               int equal = param.LastIndexOf("=", StringComparison.Ordinal);
               string nstr = param.Substring(0, equal).Trim();
               string vstr = param.Substring(equal + 1).Trim();

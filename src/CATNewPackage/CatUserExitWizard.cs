@@ -55,7 +55,6 @@ namespace QuavaNex.VisualStudio.CATNewPackage
 
 
             string outPath = wizardContext.LocalDirectory.Replace("\\ToolsData\\" + CatToolServices.VisualVersion, "");
-            string envName = wizardContext.ProjectName;
             modulePath = Path.Combine(outPath,  wizardContext.ProjectName);
 
             var wizardDlg = new XamlWizardDlg

@@ -69,7 +69,6 @@ namespace QuavaNex.VisualStudio.CATNewPackage2012
             char[] charsToTrim = { '\\' };
             string localDirectory = localDir.Trim(charsToTrim);
             string frameworkName = localDirectory.Substring(localDirectory.LastIndexOf("\\", System.StringComparison.Ordinal) + 1);
-            string relativePath = CatToolServices.FromFullPathToRelative(localDirectory);
             string correspondingHeader = CatNavig.SearchCorrespondingHeader(frameworkName, prjName, interfaceName + ".h");
 
             if (correspondingHeader.Length == 0)
@@ -162,9 +161,8 @@ namespace QuavaNex.VisualStudio.CATNewPackage2012
             }
 
 
-            foreach (string extra in customParams)
+            foreach (string key in customParams)
             {
-                string key = extra;
                 int pos = key.LastIndexOf("=", System.StringComparison.Ordinal);
                 string sKey = key.Substring(0, pos).Trim();
                 string sVal = key.Substring(pos + 1).Trim();

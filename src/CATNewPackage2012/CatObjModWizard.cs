@@ -174,8 +174,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage2012
                 int itfNum = 0;
                 foreach (var sItf in tabInterface)
                 {
-                    var sName = (string)sItf;
-                    dico.Add("NewItf" + Convert.ToString(itfNum++), sName);
+                    dico.Add("NewItf" + Convert.ToString(itfNum++), sItf);
                 }
             }
 
@@ -222,12 +221,11 @@ namespace QuavaNex.VisualStudio.CATNewPackage2012
                 {
                     var assFeature = newModelPane.GetAssociatedFeature();
                     if (assFeature.Length < 1)
-                        assFeature = (string)dico["PROJECT_NAME"];
+                        assFeature = dico["PROJECT_NAME"];
                     foreach (var sItf in tabInterface)
                     {
-                        var sName = (string)sItf;
-                        var toks = sName.Substring(sName.LastIndexOf('-') + 1);
-                        itlibFile.WriteLine(assFeature +" "+ toks + " lib" + (string)dico["MODULE_NAME"]);
+                        var toks = sItf.Substring(sItf.LastIndexOf('-') + 1);
+                        itlibFile.WriteLine(assFeature +" "+ toks + " lib" + dico["MODULE_NAME"]);
                     }
 
                     itlibFile.WriteLine(" ");

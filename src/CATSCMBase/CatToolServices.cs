@@ -33,20 +33,6 @@ namespace QuavaNex.VisualStudio.CATSCMBase
         }
 
         /// <summary>
-        /// The path relative to the current workspace (the path itself when it is outside).
-        /// </summary>
-        public static string FromFullPathToRelative(string fullPath)
-        {
-            string ws = s_instance.CurrentWorkspacePath;
-            if (String.IsNullOrEmpty(ws) || fullPath == null)
-                return fullPath;
-            ws = ws.TrimEnd('\\', '/');
-            if (!fullPath.StartsWith(ws, StringComparison.OrdinalIgnoreCase))
-                return fullPath;
-            return fullPath.Substring(ws.Length).TrimStart('\\', '/');
-        }
-
-        /// <summary>
         /// One entry per line "Domain Interface libModule" of the dictionaries
         /// &lt;ws&gt;\&lt;Fw&gt;\CNext\code\dictionary\*.dico of the current workspace.
         /// </summary>
