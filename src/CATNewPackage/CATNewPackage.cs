@@ -36,7 +36,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage {
   [ProvideAutoLoad("{8bc9ceb8-8b4a-11d0-8d11-00a0c91bc942}")]
   [DefaultRegistryRoot(@"Software\Microsoft\VisualStudio\11.0")]
     [ProvideLoadKey("Professional", "1.0.*", "CATNewPackage", "QuavaNex", 1)]
-  [Guid("AD271112-B038-4F1A-A083-CFA683876378")]
+  [Guid(GuidList.GuidCATNewPackagePkgString)]
   public sealed class CATNewPackage : Package, IVsFilterAddProjectItemDlg2, IVsFilterAddProjectItemDlg
   {
     /// <summary>Kept so that its Opened event stays connected.</summary>

@@ -113,8 +113,8 @@ public class CatEventListenerWizard : IDTWizard {
             retval = wizardResult.wizardResultBackOut;
             return;
         }
-        var strfileInit = Directory.EnumerateFiles(strsrcDirectory, "ENOVPlugin*Listener.cpp");
-        if (null == strfileInit || strfileInit.Count() == 0) {
+        var listenerFiles = Directory.EnumerateFiles(strsrcDirectory, "ENOVPlugin*Listener.cpp");
+        if (null == listenerFiles || listenerFiles.Count() == 0) {
             MessageBox.Show("Sorry, this module is not a ENOVIA plugin one.", "FENDELOR - New ENOVIA V5 Event Listener",
                             System.Windows.Forms.MessageBoxButtons.OK,
                             System.Windows.Forms.MessageBoxIcon.Information);

@@ -73,14 +73,14 @@ namespace QuavaNex.VisualStudio.CATNewPackage
       var sModuleNotToolsDataPath = sLocalWizardDirPath.Replace("\\ToolsData\\"+
           CatToolServices.VisualVersion, "");
 
-      var sModuleNotToolsDataPath2 = Path.Combine(sModuleNotToolsDataPath, sModuleProjectName);
+      var sModulePath = Path.Combine(sModuleNotToolsDataPath, sModuleProjectName);
 
 	  var sInterfLibSubDirGeneral = "";
         
       switch (exposition)
       {
         case NewClassPaneModel.Exposition.Local:
-          sInterfLibSubDirGeneral = Path.Combine(sModuleNotToolsDataPath2, "LocalInterfaces");
+          sInterfLibSubDirGeneral = Path.Combine(sModulePath, "LocalInterfaces");
           dicoParamForInf.Add("TSRC_OUT", "");
           break;
         case NewClassPaneModel.Exposition.Private:
@@ -102,7 +102,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
 
       dicoParamForInf.Add("HEADER_PATH", sInterfLibSubDirGeneral);
       dicoParamForInf.Add("MODULE_NAME", Path.GetFileNameWithoutExtension(sModuleProjectName));
-      dicoParamForInf.Add("MODULE_PATH", sModuleNotToolsDataPath2);
+      dicoParamForInf.Add("MODULE_PATH", sModulePath);
 
       if (sParentClass != null && sParentClass.Length > 0)
         dicoParamForInf.Add("BASE_NAME", sParentClass);
@@ -187,7 +187,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
       }
       else
       {
-        var sIDLdirectory = Directory.GetParent(sModuleNotToolsDataPath2);
+        var sIDLdirectory = Directory.GetParent(sModulePath);
         var dirsTypeLib = sIDLdirectory.GetDirectories("*TypeLib.m", SearchOption.TopDirectoryOnly);
         if (dirsTypeLib.Length == 1)
         {

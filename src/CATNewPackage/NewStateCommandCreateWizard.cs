@@ -68,13 +68,13 @@ namespace QuavaNex.VisualStudio.CATNewPackage
 
       var sModuleNotToolsDataPath = sLocalWizardDirPath.Replace("\\ToolsData\\"+
           CatToolServices.VisualVersion, "");
-      var sModuleNotToolsDataPath2 = Path.Combine(sModuleNotToolsDataPath, sModuleProjectName);
+      var sModulePath = Path.Combine(sModuleNotToolsDataPath, sModuleProjectName);
 
       var sPrivateInterfaceDir = Path.Combine(sModuleNotToolsDataPath, "PrivateInterfaces");
       dicoParamForInf.Add("HEADER_PATH", sPrivateInterfaceDir);
 
       dicoParamForInf.Add("MODULE_NAME", Path.GetFileNameWithoutExtension(sModuleProjectName));
-      dicoParamForInf.Add("MODULE_PATH", sModuleNotToolsDataPath2);
+      dicoParamForInf.Add("MODULE_PATH", sModulePath);
 
       if (contextParams.Length > 5)
       {
@@ -111,7 +111,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
       infEngine.Execute();
 
       //Add command to include
-      var sImakeFile = Path.Combine(sModuleNotToolsDataPath2, "Imakefile.mk");
+      var sImakeFile = Path.Combine(sModulePath, "Imakefile.mk");
 
       if (File.Exists(sImakeFile))
       {
