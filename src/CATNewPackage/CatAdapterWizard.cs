@@ -141,7 +141,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
                     dico.Add("ITF_FILE_NAME", sMatch);
                     dico.Add("ADAPTER_NAME", sItemName);
 		            
-                    RegistryKey key1 = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion");
+                    using (RegistryKey key1 = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion"))
                     if (key1 != null)
                     {
                         //Company on Windows

@@ -88,7 +88,7 @@ public class CatEventListenerWizard : IDTWizard {
             dico["prjname"] = myParams.ProjectName;
             dico["prjpath"] = strfwPath;
             dico["templatepath"] = myParams.InstallationDirectory;
-            var regUser = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion");
+            using (var regUser = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion"))
             if (regUser != null)
                 dico["company"] = Settings.Default.companyName;
         }
@@ -133,7 +133,7 @@ public class CatEventListenerWizard : IDTWizard {
         retval = wizardResult.wizardResultBackOut;
         var res = wizardDlg.ShowDialog();
         if (res == null || !res.Value) {
-            retval = wizardResult.wizardResultSuccess;
+            retval = wizardResult.wizardResultCancel;
             return;
         }
 

@@ -125,7 +125,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
           dico.Add("PROJECT_NAME", lContextParams.ItemName);
           dico.Add("prjpath", lContextParams.LocalDirectory);
           dico.Add("templatepath", lContextParams.InstallationDirectory);
-          Microsoft.Win32.RegistryKey win = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion");
+          using (Microsoft.Win32.RegistryKey win = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion"))
           if (win != null)
           {
             string company = CATSCMBase.Properties.Settings.Default.companyName;

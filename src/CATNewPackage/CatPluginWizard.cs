@@ -48,7 +48,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
               dico["PROJECT_NAME"] = lContextParams.ItemName;
               dico["prjpath"] = prjpath;
               dico["templatepath"] = lContextParams.InstallationDirectory;
-              Microsoft.Win32.RegistryKey win = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion");
+              using (Microsoft.Win32.RegistryKey win = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion"))
               if (win != null)
               {
                 string company = CATSCMBase.Properties.Settings.Default.companyName;
@@ -86,7 +86,11 @@ namespace QuavaNex.VisualStudio.CATNewPackage
                 dico["BEFORE419"] = "1";
             }
 
-            ExecuteItfInfFile();
+            if (!ExecuteItfInfFile())
+            {
+              retval = wizardResult.wizardResultFailure;
+              return;
+            }
 
             dico["NAME"] = "ENOVPlugin";
 

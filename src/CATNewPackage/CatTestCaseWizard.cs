@@ -109,7 +109,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
                 dico.Add("ENOVIA", newTestCasePaneModel.ENOVIAServer);
 		
 
-				var key = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion");
+				using (var key = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion"))
 				if (key != null)
 				{
 					string sCompanyName = Settings.Default.companyName;
@@ -127,7 +127,6 @@ namespace QuavaNex.VisualStudio.CATNewPackage
                 CatNavig.OpenDoc(testCasePath); 
 				retval = wizardResult.wizardResultSuccess;
 			}
-			retval = wizardResult.wizardResultSuccess;
 		}
 	}
 }

@@ -84,7 +84,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
                 dico["templatepath"] = wizardContext.InstallationDirectory;
                 dico["fwName"] = Path.GetFileName(Path.GetDirectoryName(outPath));
 
-                var key = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion");
+                using (var key = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion"))
                 if (key != null)
                 {
                     string sCompanyName = Settings.Default.companyName;
@@ -220,7 +220,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
             sbody.Append("//===================================================================\r\n");
             sbody.Append("//CAA2 Wizard Generation Report\r\n");
             sbody.Append("//{{REPORT\r\n");
-            sbody.Append("// ENOVIATYPE: VPMUEAFL_CreateAction\r\n");
+            sbody.Append("// ENOVIATYPE: " + model.currentAvailableFor.Name + "\r\n");
             sbody.Append("// IMPLEMENTATION\r\n");
             sbody.Append("// TIE: " + model.currentUserExit.Interface + "\r\n");
             sbody.Append("//REPORT}}\r\n");

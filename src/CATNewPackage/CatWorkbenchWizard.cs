@@ -69,7 +69,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
                  dico ["prjpath"] = prjpath;
                  dico ["templatepath"] = contextParamsConst.InstallationDirectory;
                  var localKey = Registry.LocalMachine;
-                 var key = localKey.OpenSubKey (@"Software\Microsoft\Windows NT\CurrentVersion");
+                 using (var key = localKey.OpenSubKey (@"Software\Microsoft\Windows NT\CurrentVersion"))
                  if (null != key)
                  {
                      var company = CATSCMBase.Properties.Settings.Default.companyName;

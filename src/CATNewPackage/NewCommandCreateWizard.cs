@@ -82,8 +82,8 @@ namespace QuavaNex.VisualStudio.CATNewPackage
                 dico.Add("prjpath", contextParamsConst.LocalDirectory);
                 dico.Add("templatepath", contextParamsConst.InstallationDirectory);
                 var localKey = Registry.LocalMachine;
-                var key =
-                    localKey.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion");
+                using (var key =
+                    localKey.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion"))
                 if (null != key)
                 {
                     var company = CATSCMBase.Properties.Settings.Default.companyName;

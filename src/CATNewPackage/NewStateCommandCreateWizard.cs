@@ -83,7 +83,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
         dicoParamForInf.Add("prjpath", memContext.LocalDirectory);
         dicoParamForInf.Add("templatepath", memContext.InstallationDirectory);
 
-        var key = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion");
+        using (var key = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion"))
         if (key != null)
         {
           var sCompanyName = CATSCMBase.Properties.Settings.Default.companyName;

@@ -62,7 +62,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage
                                       {"ODT_EXECUTABLE", "CNEXT"}
                                   };
 
-        RegistryKey key = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion");
+        using (RegistryKey key = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion"))
         if (key != null)
         {
           string sCompanyName = CATSCMBase.Properties.Settings.Default.companyName;
