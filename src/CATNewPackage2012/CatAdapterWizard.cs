@@ -152,7 +152,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage2012
 
                 // Retrieving the company name
                 //
-                RegistryKey windowsNtSingletonKey = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion");
+                using (RegistryKey windowsNtSingletonKey = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion"))
                 if (windowsNtSingletonKey != null)
                 {
                     string companyName = CATSCMBase.Properties.Settings.Default.companyName;

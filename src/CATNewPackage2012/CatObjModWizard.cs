@@ -140,7 +140,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage2012
                 dico.Add("prjpath", cp.LocalDirectory);
                 dico.Add("templatepath", cp.InstallationDirectory);
 
-                RegistryKey windowsNtSingletonKey = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion");
+                using (RegistryKey windowsNtSingletonKey = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion"))
                 if (windowsNtSingletonKey != null)
                 {
                     string companyName = CATSCMBase.Properties.Settings.Default.companyName;

@@ -66,7 +66,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage2012
 				infDico.Add("PROJECT_NAME", contextPrms.ItemName);
 				infDico.Add("prjpath", contextPrms.LocalDirectory);
 				infDico.Add("templatepath", contextPrms.InstallationDirectory);
-				RegistryKey key = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion");
+				using (RegistryKey key = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion"))
 				if (key != null)
 				{
 					String company = CATSCMBase.Properties.Settings.Default.companyName;

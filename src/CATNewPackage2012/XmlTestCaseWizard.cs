@@ -50,7 +50,7 @@ namespace QuavaNex.VisualStudio.CATNewPackage2012
 					{"ODT_EXECUTABLE", "CNEXT"}
 				};
 
-				RegistryKey key = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion");
+				using (RegistryKey key = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion"))
 				if (key != null)
 				{
 					String company = CATSCMBase.Properties.Settings.Default.companyName;
